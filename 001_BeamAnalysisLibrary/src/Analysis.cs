@@ -491,28 +491,30 @@ namespace BeamAnalysisLibrary
         {
             Fragment _Section = null;
             _Section = _Sections.FragmentAtPoint(DistanceFromBeamLeft);
-            return new InternalForce(_Section.MomentAt(DistanceFromBeamLeft - _Section.StartPoint), DistanceFromBeamLeft - _Section.StartPoint, DistanceFromBeamLeft, _Section.OnSpan);
+            return new InternalForce(_Section.MomentAt(DistanceFromBeamLeft - _Section.StartPoint), DistanceFromBeamLeft - _Section.OnSpan.StartPoint, DistanceFromBeamLeft, _Section.OnSpan);
         }
 
         public InternalForce ShearAt(decimal DistanceFromBeamLeft)
         {
             Fragment _Section = null;
             _Section = _Sections.FragmentAtPoint(DistanceFromBeamLeft);
-            return new InternalForce(_Section.ShearAt(DistanceFromBeamLeft - _Section.StartPoint), DistanceFromBeamLeft - _Section.StartPoint, DistanceFromBeamLeft, _Section.OnSpan);
+            return new InternalForce(_Section.ShearAt(DistanceFromBeamLeft - _Section.StartPoint), DistanceFromBeamLeft - _Section.OnSpan.StartPoint, DistanceFromBeamLeft, _Section.OnSpan);
         }
 
         /// <summary>
         /// DistanceFromLeft is measured from the span's left end and is passed to the fragment
-        /// unchanged.
+        /// as a distance from the fragment's own start.
         /// </summary>
         public decimal SegmentMomentAt(int Index, decimal DistanceFromLeft)
         {
-            return _Sections.FragmentAtPoint(Index, DistanceFromLeft).MomentAt(DistanceFromLeft);
+            Fragment _Section = _Sections.FragmentAtPoint(Index, DistanceFromLeft);
+            return _Section.MomentAt(DistanceFromLeft + _Section.OnSpan.StartPoint - _Section.StartPoint);
         }
 
         public decimal SegmentShearAt(int Index, decimal DistanceFromLeft)
         {
-            return _Sections.FragmentAtPoint(Index, DistanceFromLeft).ShearAt(DistanceFromLeft);
+            Fragment _Section = _Sections.FragmentAtPoint(Index, DistanceFromLeft);
+            return _Section.ShearAt(DistanceFromLeft + _Section.OnSpan.StartPoint - _Section.StartPoint);
         }
 
         /// <summary>
@@ -624,7 +626,7 @@ namespace BeamAnalysisLibrary
         private InternalForce ShearInSpan_Left(int SpanIndex)
         {
             decimal Position = _Sections[1].OnSpan.Beam.BeamSegments[SpanIndex].StartPoint;
-            return ShearAt(Position);
+            return new InternalForce(SegmentShearAt(SpanIndex, 0M), 0M, Position, _Sections[1].OnSpan.Beam.BeamSegments[SpanIndex]);
         }
 
         private InternalForce ShearInSpan_Right(int SpanIndex)
@@ -667,7 +669,7 @@ namespace BeamAnalysisLibrary
                         if (!_FirstFound)
                         {
                             _FoundValue = _CalcValue;
-                            _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                            _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                             _FirstFound = true;
                         }
                         else
@@ -675,7 +677,7 @@ namespace BeamAnalysisLibrary
                             if (_CalcValue > _FoundValue)
                             {
                                 _FoundValue = _CalcValue;
-                                _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                                _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                             }
                         }
                     }
@@ -685,7 +687,7 @@ namespace BeamAnalysisLibrary
                         if (!_FirstFound)
                         {
                             _FoundValue = _CalcValue;
-                            _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                            _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                             _FirstFound = true;
                         }
                         else
@@ -693,7 +695,7 @@ namespace BeamAnalysisLibrary
                             if (_CalcValue < _FoundValue)
                             {
                                 _FoundValue = _CalcValue;
-                                _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                                _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                             }
                         }
                     }
@@ -720,7 +722,7 @@ namespace BeamAnalysisLibrary
                     if (!_FirstFound)
                     {
                         _FoundValue = _CalcValue;
-                        _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                        _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         _FirstFound = true;
                     }
                     else
@@ -728,7 +730,7 @@ namespace BeamAnalysisLibrary
                         if (_CalcValue > _FoundValue)
                         {
                             _FoundValue = _CalcValue;
-                            _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                            _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         }
                     }
                 }
@@ -738,7 +740,7 @@ namespace BeamAnalysisLibrary
                     if (!_FirstFound)
                     {
                         _FoundValue = _CalcValue;
-                        _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                        _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         _FirstFound = true;
                     }
                     else
@@ -746,7 +748,7 @@ namespace BeamAnalysisLibrary
                         if (_CalcValue < _FoundValue)
                         {
                             _FoundValue = _CalcValue;
-                            _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                            _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         }
                     }
                 }
@@ -807,7 +809,7 @@ namespace BeamAnalysisLibrary
                         {
                             _FoundValue = _CalcValue;
                             _Result.Value = _CalcValue;
-                            _Result.PositionToSpan = _DistanceValue;
+                            _Result.PositionToSpan = _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint;
                             _Result.PositionToBeam = _Section.StartPoint + _DistanceValue;
                             _Result.OnSpan = _Section.OnSpan;
                             _FirstFound = true;
@@ -818,7 +820,7 @@ namespace BeamAnalysisLibrary
                             {
                                 _FoundValue = _CalcValue;
                                 _Result.Value = _CalcValue;
-                                _Result.PositionToSpan = _DistanceValue;
+                                _Result.PositionToSpan = _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint;
                                 _Result.PositionToBeam = _Section.StartPoint + _DistanceValue;
                                 _Result.OnSpan = _Section.OnSpan;
                             }
@@ -831,7 +833,7 @@ namespace BeamAnalysisLibrary
                         {
                             _FoundValue = _CalcValue;
                             _Result.Value = _CalcValue;
-                            _Result.PositionToSpan = _DistanceValue;
+                            _Result.PositionToSpan = _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint;
                             _Result.PositionToBeam = _Section.StartPoint + _DistanceValue;
                             _Result.OnSpan = _Section.OnSpan;
                             _FirstFound = true;
@@ -842,7 +844,7 @@ namespace BeamAnalysisLibrary
                             {
                                 _FoundValue = _CalcValue;
                                 _Result.Value = _CalcValue;
-                                _Result.PositionToSpan = _DistanceValue;
+                                _Result.PositionToSpan = _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint;
                                 _Result.PositionToBeam = _Section.StartPoint + _DistanceValue;
                                 _Result.OnSpan = _Section.OnSpan;
                             }
@@ -852,7 +854,7 @@ namespace BeamAnalysisLibrary
                         {
                             _FoundValue = _CalcValue;
                             _Result.Value = _CalcValue;
-                            _Result.PositionToSpan = _DistanceValue;
+                            _Result.PositionToSpan = _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint;
                             _Result.PositionToBeam = _Section.StartPoint + _DistanceValue;
                             _Result.OnSpan = _Section.OnSpan;
                             _FirstFound = true;
@@ -863,7 +865,7 @@ namespace BeamAnalysisLibrary
                             {
                                 _FoundValue = _CalcValue;
                                 _Result.Value = _CalcValue;
-                                _Result.PositionToSpan = _DistanceValue;
+                                _Result.PositionToSpan = _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint;
                                 _Result.PositionToBeam = _Section.StartPoint + _DistanceValue;
                                 _Result.OnSpan = _Section.OnSpan;
                             }
@@ -919,7 +921,7 @@ namespace BeamAnalysisLibrary
                     if (!_FirstFound)
                     {
                         _FoundValue = _CalcValue;
-                        _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                        _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         _FirstFound = true;
                     }
                     else
@@ -927,7 +929,7 @@ namespace BeamAnalysisLibrary
                         if (_CalcValue > _FoundValue)
                         {
                             _FoundValue = _CalcValue;
-                            _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                            _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         }
                     }
                 }
@@ -937,7 +939,7 @@ namespace BeamAnalysisLibrary
                     if (!_FirstFound)
                     {
                         _FoundValue = _CalcValue;
-                        _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                        _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         _FirstFound = true;
                     }
                     else
@@ -945,7 +947,7 @@ namespace BeamAnalysisLibrary
                         if (_CalcValue < _FoundValue)
                         {
                             _FoundValue = _CalcValue;
-                            _Result = new InternalForce(_CalcValue, _DistanceValue, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
+                            _Result = new InternalForce(_CalcValue, _Section.StartPoint + _DistanceValue - _Section.OnSpan.StartPoint, _Section.StartPoint + _DistanceValue, _Section.OnSpan);
                         }
                     }
                 }

@@ -364,7 +364,7 @@ namespace BeamAnalysisLibrary
 
                     Start = false;
                 }
-                else if (_Status == StatusTypes.ErrorOccurred)
+                else if (_Status == StatusTypes.ErrorOccurred || _Errors != ErrorTypes.None)
                 {
                     NotifyStateChange(StatusTypes.ErrorOccurred, _Stage, _TotalProgress, _SubProgress, _StateMessage, _Errors);
 
@@ -494,8 +494,7 @@ namespace BeamAnalysisLibrary
 
             TotalReadyLoadcases = this._Beam.BeamLoadcases.ReadyLoadcaseCount();
 
-            // With no ready loadcases, the error is recorded but _Status stays as it was. Start
-            // then reports nothing further for this case.
+            // With no ready loadcases, only the error is recorded here; Start reports it.
             if (TotalReadyLoadcases == 0)
             {
                 NotifyStateChange(_Status, _Stage, _TotalProgress, _SubProgress, AnalysisErrorMessage(ErrorTypes.NoReadyLoadcases), ErrorTypes.NoReadyLoadcases);
@@ -769,7 +768,7 @@ namespace BeamAnalysisLibrary
 
                 //Compute Internal Forces at Nodes and End Moments (@ fragments) resulting from the Nodal Displacement
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
-                NotifyStateChange(StatusTypes.OnGoing, Stages.CreatingSystemDisplacementMatrix,
+                NotifyStateChange(StatusTypes.OnGoing, Stages.ComputingNodalInternalForces,
                     _InternalCall ? _TotalProgress + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Computing Nodal Displacement and Internal Forces...", ErrorTypes.None);

@@ -770,11 +770,10 @@ namespace BeamAnalysisLibrary
             {
                 bool SegmentConnected = false;
                 SegmentConnected = false;
-                // Unlike this[], _Supports is read directly here, so SupportIndex is 0-based. If
-                // both neighbours are set, the right-hand check overwrites the left result.
+                // Unlike this[], _Supports is read directly here, so SupportIndex is 0-based.
                 if (_Supports[SupportIndex].SegmentOnLeft != null)
                     SegmentConnected = (_Supports[SupportIndex].SegmentOnLeft.Index == SegmentIndex);
-                if (_Supports[SupportIndex].SegmentOnRight != null)
+                if (!SegmentConnected && _Supports[SupportIndex].SegmentOnRight != null)
                     SegmentConnected = (_Supports[SupportIndex].SegmentOnRight.Index == SegmentIndex);
                 return SegmentConnected;
             }

@@ -981,7 +981,7 @@ namespace BeamAnalysisLibrary
         /// Method: AnalysisMethod, which is an enumerated type with the following possible values:
         /// "GaussLuSeidalMethod, GaussLuSeidalMethodV2, GaussLuSeidalMethodV3, ExplicitInverse, or PartitionPlusReducedExplicitInverse."
         /// </summary>
-        public async Task<bool> PerformAnalysisAsync(string Token, AnalysisSolver.SolutionStateCallback OnProgressChanged)
+        public async Task<bool> PerformAnalysisAsync(string Token, AnalysisSolver.SolutionStateCallback OnProgressChanged = null)
         {
             // The task is created unstarted and started explicitly before it is awaited.
             Task<bool> Result = new Task<bool>(delegate ()

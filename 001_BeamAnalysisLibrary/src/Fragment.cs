@@ -538,15 +538,15 @@ namespace BeamAnalysisLibrary
         /// </summary>
         public void GetMaxMomentParameters(ref decimal Value, ref decimal Distance)
         {
-            if (Loading.Count > 0)
+            if (Loading.Count > 0 && Loading[1].Value != 0)
             {
                 if (Loading[1].Type == Beam.Load.Types.UDL)
                 {
                     // UDL: shear is zero at x = V/w, and there M = M_L + V²/(2w). For example, V=6
-                    // and w=2 give x=3 and M=M_L+9. A zero w divides by zero. This path skips the
-                    // clamp to 0..Length that the UVL paths apply.
-                    Value = LeftEnd.Moment + (decimal)Math.Pow((double)LeftEnd.Shear, 2) / (2 * Loading[1].Value);
-                    Distance = LeftEnd.Shear / Loading[1].Value;
+                    // and w=2 give x=3 and M=M_L+9. A point outside 0..Length is clamped to the
+                    // nearer end, as on the UVL paths; a zero w is taken as no load.
+                    Distance = Math.Min(Math.Max(LeftEnd.Shear / Loading[1].Value, 0), Length);
+                    Value = MomentAt(Distance);
                     return;
                 }
                 else

@@ -131,8 +131,8 @@ namespace BeamAnalysisLibrary
         }
 
         /// <summary>
-        /// DistanceFromLeft is checked only against each fragment's length, so the first fitting
-        /// fragment on the segment wins. Returns null if none fits.
+        /// DistanceFromLeft is measured from the segment's left end; at a point shared by two
+        /// fragments the earlier one wins. Returns null if none fits.
         /// </summary>
         public Fragment FragmentAtPoint(int SegmentIndex, decimal DistanceFromLeft)
         {
@@ -140,7 +140,7 @@ namespace BeamAnalysisLibrary
             F = null;
             foreach (Fragment R in _Fragments)
             {
-                if (R.OnSpan.Index == SegmentIndex && DistanceFromLeft >= 0.0m && DistanceFromLeft <= R.Length)
+                if (R.OnSpan.Index == SegmentIndex && DistanceFromLeft >= R.StartPoint - R.OnSpan.StartPoint && DistanceFromLeft <= R.EndPoint - R.OnSpan.StartPoint)
                 {
                     return R;
                 }

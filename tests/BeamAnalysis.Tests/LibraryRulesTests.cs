@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using BeamAnalysisLibrary;
+using Xunit;
+using static BeamAnalysis.Tests.LibraryAnalysisTests;
+
+namespace BeamAnalysis.Tests
+{
+    /// <summary>
+    /// Rules and branches that once gave wrong results.
+    /// </summary>
+    public class LibraryRulesTests
+    {
+        [Fact]
+        public void SpanValuesAreMeasuredFromTheSpanStart()
+        {
+            // UDL 10 over the span and 10 kN at 1 m: R1 = 38.33, zero shear at 2.83 m, in the second fragment.
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            AddUDL(Case, Beam.BeamSegments[1], 10, 0, 6);
+            AddSpotLoad(Case, Beam.BeamSegments[1], Beam.Load.Types.PointLoad, 10, 1);
+            Assert.True(Beam.PerformAnalysis(""));
+
+            Analysis Result = Case.Analysis;
+            Assert.Equal(43.3333m, Result.SegmentMomentAt(1, 4), 4);                                // R2 x 2 - 10 x 2 x 1, R2 = 31.67
+            Assert.Equal(-21.6667m, Result.SegmentShearAt(1, 5), 4);
+            Analysis.InternalForce Max = Result.CriticalSpanValues(1).MaxSaggingMoment;
+            Assert.Equal(2.8333m, Max.PositionToSpan, 4);
+            Assert.Equal(50.1389m, Max.Value, 4);
+            Assert.Equal(2m, Result.MomentAt(2).PositionToSpan);
+        }
+
+        [Fact]
+        public void UDLMaximumStaysWithinItsFragment()
+        {
+            // UDL 10 on the first 2 m and 60 kN at 1 m: R1 = 66.67, so zero shear would lie past the first fragment.
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            AddUDL(Case, Beam.BeamSegments[1], 10, 0, 2);
+            AddSpotLoad(Case, Beam.BeamSegments[1], Beam.Load.Types.PointLoad, 60, 1);
+            AddUDL(Case, Beam.BeamSegments[1], 0, 3, 2);
+            Assert.True(Beam.PerformAnalysis(""));
+
+            Assert.Equal(61.6667m, Case.Analysis.CriticalValues.MaxSaggingMoment.Value, 4);
+            Assert.Equal(1m, Case.Analysis.CriticalValues.MaxSaggingMoment.PositionToBeam, 8);
+        }
+
+        [Fact]
+        public void InternalForcesStepIsReportedAsSuch()
+        {
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            AddUDL(Case, Beam.BeamSegments[1], 10, 0, 6);
+            List<AnalysisSolver.Stages> Stages = new List<AnalysisSolver.Stages>();
+
+            Assert.True(Beam.PerformAnalysis("", (Status, Stage, Total, Sub, Message, Error) => { if (Message.StartsWith("Computing Nodal")) Stages.Add(Stage); }));
+            Assert.Equal(new[] { AnalysisSolver.Stages.ComputingNodalInternalForces }, Stages);
+        }
+
+        [Fact]
+        public void InternalJointJoinsBothSpans()
+        {
+            Beam Beam = NewBeam(Beam.Types.ContinuousBeam, 5, out Beam.Loadcase Case, 2);
+            Assert.True(Beam.BeamSupports.IsSegmentConnected(1, 1));
+            Assert.True(Beam.BeamSupports.IsSegmentConnected(2, 1));
+
+            Beam.BeamSegments[1].RightEnd.Type = Beam.Segment.EndTypes.Pinned;
+            Assert.Equal(Beam.Segment.EndTypes.Pinned, Beam.BeamSegments[2].LeftEnd.Type);
+            Assert.Equal(Beam.Support.Types.Pin, Beam.BeamSupports[2].Type);
+        }
+
+        [Fact]
+        public void UVLCannotLoseBothValues()
+        {
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            Beam.Segment Span = Beam.BeamSegments[1];
+            Beam.Load UVL = Case.Loading.Add(0m, 12m, new Beam.Load.LoadOrientation(Span, 0, 6, 0), Span);
+
+            Assert.False(UVL.ValidateUVLValueChange(false, 0, out string Notice));
+            Assert.NotEqual("", Notice);
+            Assert.True(UVL.ValidateUVLValueChange(true, 6, out Notice));
+            Assert.Equal(54m, -UVL.VerticalComponent());                                           // (6 + 12) / 2 x 6
+        }
+    }
+}
