@@ -1,0 +1,19 @@
+// Stands in for Java.IO.File: a path on the file system.
+namespace Java.IO
+{
+    public class File : Java.Lang.Object
+    {
+        public File(string path) { Path = path; }
+
+        public string Path { get; }
+
+        /// <summary>The file's size in bytes, 0 when there is no such file.</summary>
+        public long Length()
+        {
+            System.IO.FileInfo info = new System.IO.FileInfo(Path);
+            return info.Exists ? info.Length : 0;
+        }
+
+        public override string ToString() => Path;
+    }
+}

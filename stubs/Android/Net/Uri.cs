@@ -1,0 +1,15 @@
+// Stands in for Android.Net.Uri: names a file, as "file://PATH" or a plain path.
+namespace Android.Net
+{
+    public sealed class Uri : Java.Lang.Object
+    {
+        private readonly string text;
+
+        internal Uri(string text) { this.text = text; }
+
+        /// <summary>The file's path.</summary>
+        public string Path => text.StartsWith("file://") ? text.Substring("file://".Length) : text;
+
+        public override string ToString() => text;
+    }
+}

@@ -1,0 +1,8 @@
+// Stands in for Plugin.InAppBilling.Abstractions.ItemType: the kind of product bought.
+namespace Plugin.InAppBilling.Abstractions
+{
+    public enum ItemType
+    {
+        InAppPurchase
+    }
+}

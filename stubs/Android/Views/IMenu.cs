@@ -1,0 +1,12 @@
+// Stands in for Android.Views.IMenu: a menu's items (options menu, popup menu, navigation drawer).
+namespace Android.Views
+{
+    public interface IMenu
+    {
+        IMenuItem FindItem(int id);
+
+        /// <summary>Chooses the item with this id, as a person tapping it: the menu's owner handles it.
+        /// False when there is no such visible item or nothing handled it.</summary>
+        bool PerformIdentifierAction(int id, MenuPerformFlags flags);
+    }
+}

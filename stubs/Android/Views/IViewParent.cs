@@ -1,0 +1,7 @@
+// Stands in for Android.Views.IViewParent: what holds a view (a ViewGroup).
+namespace Android.Views
+{
+    public interface IViewParent
+    {
+    }
+}

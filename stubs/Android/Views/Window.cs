@@ -1,0 +1,12 @@
+// Stands in for Android.Views.Window: an activity's or dialog's window settings; nothing to lay out here.
+namespace Android.Views
+{
+    public sealed class Window : Java.Lang.Object
+    {
+        internal Window() { }
+
+        public void SetLayout(int width, int height) { }
+
+        public void SetSoftInputMode(SoftInput mode) { }
+    }
+}
