@@ -20,6 +20,8 @@ namespace Android.App
 
         internal DecorView Decor { get; }
 
+        private Window window;
+
         internal bool IsResumed { get; private set; }
 
         internal bool IsFinishing { get; private set; }
@@ -29,7 +31,7 @@ namespace Android.App
 
         public Intent Intent { get; set; }
 
-        public Window Window { get; } = new Window();
+        public Window Window => window ??= new Window(Decor);
 
         public View CurrentFocus => Decor.FocusedDescendant;
 

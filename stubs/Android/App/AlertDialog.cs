@@ -54,6 +54,7 @@ namespace Android.App
             private string title;
             private View view;
             private bool cancelable = true;
+            private (string Text, EventHandler<DialogClickEventArgs> Handler)? positiveButton;
             private (string Text, EventHandler<DialogClickEventArgs> Handler)? negativeButton;
 
             public Builder(Context context) { this.context = context; }
@@ -69,6 +70,12 @@ namespace Android.App
             public Builder SetView(View view)
             {
                 this.view = view;
+                return this;
+            }
+
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
+            {
+                positiveButton = (text, handler);
                 return this;
             }
 
@@ -90,6 +97,7 @@ namespace Android.App
                 dialog.SetTitle(title);
                 dialog.SetView(view);
                 dialog.SetCancelable(cancelable);
+                if (positiveButton.HasValue) dialog.SetButton((int)DialogButtonType.Positive, positiveButton.Value.Text, positiveButton.Value.Handler);
                 if (negativeButton.HasValue) dialog.SetButton((int)DialogButtonType.Negative, negativeButton.Value.Text, negativeButton.Value.Handler);
                 return dialog;
             }

@@ -19,6 +19,8 @@ namespace Android.App
 
         internal DecorView Decor { get; }
 
+        private Window window;
+
         public Context Context { get; }
 
         public event EventHandler ShowEvent;
@@ -30,7 +32,7 @@ namespace Android.App
         /// <summary>The title shown (not in the platform's API: for the host and tests to read).</summary>
         public string Title { get; private set; }
 
-        public Window Window { get; } = new Window();
+        public Window Window => window ??= new Window(Decor);
 
         public void SetTitle(string title) => Title = title;
 

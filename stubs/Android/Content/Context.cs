@@ -11,14 +11,17 @@ namespace Android.Content
     {
         public const string InputMethodService = "input_method";
         public const string LayoutInflaterService = "layout_inflater";
+        public const string ClipboardService = "clipboard";
 
-        /// <summary>A LayoutInflater for this context, or the InputMethodManager; null for other names.</summary>
+        /// <summary>A LayoutInflater for this context, the InputMethodManager or the ClipboardManager; null for other
+        /// names.</summary>
         public Java.Lang.Object GetSystemService(string name)
         {
             switch (name)
             {
                 case LayoutInflaterService: return new LayoutInflater(this);
                 case InputMethodService: return new InputMethodManager();
+                case ClipboardService: return ClipboardManager.Device;
                 default: return null;
             }
         }
@@ -32,5 +35,8 @@ namespace Android.Content
         /// <summary>Starts the activity the intent names (on the looper, as on a device); any other intent is recorded
         /// in Host.Intents and not carried out.</summary>
         public void StartActivity(Intent intent) => Host.Start(intent, this as Activity, -1);
+
+        /// <summary>Recorded in Host.Intents; no receiver here acts on it.</summary>
+        public void SendBroadcast(Intent intent) => Host.Start(intent, null, -1);
     }
 }

@@ -7,7 +7,8 @@ namespace Android.Graphics
     public class Paint : Java.Lang.Object
     {
         internal readonly SKPaint SkPaint = new SKPaint();
-        internal readonly SKFont SkFont = new SKFont();
+        // Linear, unhinted metrics: the app draws text at sizes of a fraction of a unit on a scaled canvas.
+        internal readonly SKFont SkFont = new SKFont { Subpixel = true, LinearMetrics = true, Hinting = SKFontHinting.None };
 
         private Color color = Color.Black;
         private Style style = Style.Fill;

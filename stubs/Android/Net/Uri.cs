@@ -7,6 +7,10 @@ namespace Android.Net
 
         internal Uri(string text) { this.text = text; }
 
+        public static Uri Parse(string uriString) => new Uri(uriString);
+
+        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.Path);
+
         /// <summary>The file's path.</summary>
         public string Path => text.StartsWith("file://") ? text.Substring("file://".Length) : text;
 

@@ -3,7 +3,10 @@ namespace Android.Views
 {
     public sealed class Window : Java.Lang.Object
     {
-        internal Window() { }
+        internal Window(View decorView) { DecorView = decorView; }
+
+        /// <summary>The window's top view, holding all it shows.</summary>
+        public View DecorView { get; }
 
         public void SetLayout(int width, int height) { }
 

@@ -32,6 +32,10 @@ namespace Android.Widget
 
         public void SetTextColor(Color color) { }
 
+        public Typeface Typeface { get; set; }
+
+        public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = Typeface.Create(tf, style);
+
         public sealed class BufferType : Java.Lang.Object
         {
             private BufferType() { }

@@ -14,5 +14,8 @@ namespace Android.Content.Res
 
         /// <summary>The art is a blank placeholder, so every drawable is an empty one.</summary>
         public Drawable GetDrawable(int id) => new Drawable();
+
+        /// <summary>The host's screen (Host.ScreenWidth x Host.ScreenHeight), one pixel to the dp.</summary>
+        public Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics { WidthPixels = Android.App.Host.ScreenWidth, HeightPixels = Android.App.Host.ScreenHeight, Density = 1 };
     }
 }

@@ -7,6 +7,9 @@ namespace Java.IO
 
         public string Path { get; }
 
+        /// <summary>The folder holding this file; null for a path without one.</summary>
+        public File ParentFile => System.IO.Path.GetDirectoryName(Path) is string parent && parent != "" ? new File(parent) : null;
+
         /// <summary>The file's size in bytes, 0 when there is no such file.</summary>
         public long Length()
         {

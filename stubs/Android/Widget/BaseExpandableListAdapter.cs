@@ -1,0 +1,28 @@
+// Stands in for Android.Widget.BaseExpandableListAdapter: the base of the app's adapters for an ExpandableListView.
+using Android.Views;
+
+namespace Android.Widget
+{
+    public abstract class BaseExpandableListAdapter : Java.Lang.Object, IExpandableListAdapter
+    {
+        public abstract int GroupCount { get; }
+
+        public abstract bool HasStableIds { get; }
+
+        public abstract int GetChildrenCount(int groupPosition);
+
+        public abstract Java.Lang.Object GetGroup(int groupPosition);
+
+        public abstract Java.Lang.Object GetChild(int groupPosition, int childPosition);
+
+        public abstract long GetGroupId(int groupPosition);
+
+        public abstract long GetChildId(int groupPosition, int childPosition);
+
+        public abstract View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
+
+        public abstract View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
+
+        public abstract bool IsChildSelectable(int groupPosition, int childPosition);
+    }
+}
