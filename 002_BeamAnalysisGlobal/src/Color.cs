@@ -6,7 +6,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using Utility;
+using static BeamAnalysisGlobal.Utility;
 
 namespace BeamAnalysisGlobal
 {
@@ -25,6 +25,13 @@ namespace BeamAnalysisGlobal
             this.Name = Name;
             this.Value = Value;
         }
+
+        /// <summary>
+        /// Paints, views and the colour settings take the Android colour this wraps.
+        /// </summary>
+        public static implicit operator Android.Graphics.Color(Color Color) { return Color.Value; }
+
+        public static implicit operator Color(Android.Graphics.Color Value) { return new Color("", Value); }
 
         /// <summary>
         /// Note the argument order: value first, then name.

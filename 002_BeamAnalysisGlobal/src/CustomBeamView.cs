@@ -726,7 +726,7 @@ namespace BeamAnalysisGlobal
                 UpdateDrawingTransforms(ref ImageCanvas, new RectF(0, 0, ImageWidth, ImageHeight), true);
                 ImageCanvas.DrawPaint(BackgroundPaint);
 
-                if (Database.Settings.GRID_TYPE != Database.ApplicationSettings.GridTypes.Plain)
+                if (Database.Settings.GRID_TYPE != Database.ApplicationSettings.GridTypes.None)
                 {
                     DrawGridLines(ref ImageCanvas, StartX, StartY);
                 }
@@ -800,7 +800,7 @@ namespace BeamAnalysisGlobal
 
             SetBackgroundColor(BackgroundPaint.Color);
 
-            if (Database.Settings.GRID_TYPE != Database.ApplicationSettings.GridTypes.Plain)
+            if (Database.Settings.GRID_TYPE != Database.ApplicationSettings.GridTypes.None)
             {
                 DrawGridLines(ref DrawingCanvas, StartX, StartY);
             }
@@ -945,7 +945,7 @@ namespace BeamAnalysisGlobal
             // This also refreshes the BaseSize and AverageSpanLength fields that are used for
             // sizing, text-too-small checks and the pan conversion. It must therefore run before
             // DrawBeam.
-            Beam.BeamSpanInformation(ref BaseSize, ref TotalSegmentLength, ref SmallestSegmentLength, ref LargestSegmentLength);
+            Beam.BeamSpanInformation(out BaseSize, out TotalSegmentLength, out SmallestSegmentLength, out LargestSegmentLength);
             FindCurrentLoadcaseParameters(out LoadcaseTitle, out IsNotAnalyzed);
             this.BaseSize = (float)BaseSize;
             this.AverageSpanLength = (float)TotalSegmentLength;
@@ -1339,12 +1339,12 @@ namespace BeamAnalysisGlobal
                 BeamAnalysisLibrary.Beam.Load Load = Beam.BeamLoadcases.MaxDistributedLoad();
                 if (Load != null)
                 {
-                    MaxLoad = (float)(Load.Type == BeamAnalysisLibrary.Beam.Load.Types.DistributedLineVarying ? Math.Max(Load.UVLStartValue, Load.UVLEndValue) : Load.Value);
+                    MaxLoad = (float)(Load.Type == BeamAnalysisLibrary.Beam.Load.Types.UVL ? Math.Max(Load.UVLStartValue, Load.UVLEndValue) : Load.Value);
                 }
                 Load = Beam.BeamLoadcases.MinDistributedLoad();
                 if (Load != null)
                 {
-                    MinLoad = (float)(Load.Type == BeamAnalysisLibrary.Beam.Load.Types.DistributedLineVarying ? Math.Min(Load.UVLStartValue, Load.UVLEndValue) : Load.Value);                
+                    MinLoad = (float)(Load.Type == BeamAnalysisLibrary.Beam.Load.Types.UVL ? Math.Min(Load.UVLStartValue, Load.UVLEndValue) : Load.Value);                
                 }
 
                 // If all distributed loads are equal, min is set to half of max so that the range
@@ -1360,14 +1360,14 @@ namespace BeamAnalysisGlobal
                     StartPointX = X;
                     switch (LoadCase.Loading[iLoad].Type)
                     {
-                        case Beam.Load.Types.SpotLoad:
+                        case Beam.Load.Types.PointLoad:
                             FindLoadDrawPosition(LoadCase.Loading[iLoad], LoadCase, out PartialLoadDimensionPosX, out PartialLoadDimensionPosY);
                             DrawPointLoad(ref FinalBounds, ref Bounds, ref DrawingCanvas, StartPointX + (float)LoadCase.Loading[iLoad].OnSpan.StartPoint, Y,
                                           (float)LoadCase.Loading[iLoad].Orientation.DistanceFromLeft, StartPointX + PartialLoadDimensionPosX, PartialLoadDimensionPosY,
                                           USE_SPOTLOAD_SIZE, (float)LoadCase.Loading[iLoad].Orientation.InclineAngle, Units.Format(Units.Quantities.kN, LoadCase.Loading[iLoad].Value), USE_TEXT_SIZE,
                                           true, 0, false, false);
                             break;
-                        case Beam.Load.Types.DistributedLineConstant:
+                        case Beam.Load.Types.UDL:
                             if (Database.Settings.DRAWING_CURVED_DL_STYLE)
                             {
                                 DrawUDL(ref FinalBounds, ref Bounds, ref DrawingCanvas, StartPointX + (float)LoadCase.Loading[iLoad].OnSpan.StartPoint, Y,
@@ -1383,7 +1383,7 @@ namespace BeamAnalysisGlobal
                                     true, 0, false, false);
                             }
                             break;
-                        case Beam.Load.Types.DistributedLineVarying:
+                        case Beam.Load.Types.UVL:
                             if (Database.Settings.DRAWING_CURVED_DL_STYLE)
                             {
                                 DrawUVL(ref FinalBounds, ref Bounds, ref DrawingCanvas, LoadCase.Loading.DistributedLoadCount() == 1 ? true : false,  StartPointX + (float)LoadCase.Loading[iLoad].OnSpan.StartPoint, Y,
@@ -1444,7 +1444,7 @@ namespace BeamAnalysisGlobal
                 }
 
                 //Draw Load Dimensions
-                if (Database.Settings.DRAWING_SHOW_DIM && Database.Settings.DRAWING_LOAD_DIMSTYLE != Database.ApplicationSettings.LoadDimensionStyles.NotShown)
+                if (Database.Settings.DRAWING_SHOW_DIM && Database.Settings.DRAWING_LOAD_DIMSTYLE != Database.ApplicationSettings.LoadDimensionStyles.None)
                 {
                     decimal Dimension = 0;
                     bool InclPoint = false;

@@ -48,7 +48,7 @@ namespace BeamAnalysisGlobal
             //--------------- NEW SETTINGS -------------------------------
 
             // Default Parameters
-            public Beam.Types DefaultBeamType = Beam.Types.Timber;
+            public Beam.Types DefaultBeamType = Beam.Types.SimplySupported;
             public string DefaultBeamNamePrefix = "Beam";
             public decimal DefaultBeamBreadth = 300;
             public decimal DefaultBeamDepth = 600;
@@ -104,7 +104,6 @@ namespace BeamAnalysisGlobal
             public LoadDimensionStyles DRAWING_LOAD_DIMSTYLE = LoadDimensionStyles.All;
 
             // Enveloping Grid Settings
-            public enum GridTypes { Both, XONLY, YONLY };
             public GridTypes GRID_TYPE = GridTypes.Both;
             public float GRID_XSPACING = 0.5f;
             public float GRID_YSPACING = 0.5f;
@@ -382,10 +381,10 @@ namespace BeamAnalysisGlobal
                 // Choose units according to type of load
                 switch (Type)
                 {
-                    case Beam.Load.Types.CONCENTRATED: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kN; break;
-                    case Beam.Load.Types.DISTRIBUTED: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kNpm; break;
-                    case Beam.Load.Types.MOMENT: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kNm; break;
-                    case Beam.Load.Types.LIVELOAD: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kNpm; break;
+                    case Beam.Load.Types.PointLoad: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kN; break;
+                    case Beam.Load.Types.UDL: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kNpm; break;
+                    case Beam.Load.Types.Moment: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kNm; break;
+                    case Beam.Load.Types.UVL: UnitFormat = BeamAnalysisGlobal.Units.Quantities.kNpm; break;
 
                 }
                 return UnitFormat;

@@ -21,7 +21,7 @@ namespace BeamAnalysisGlobal
             LinearLayout DialogRoot = new LinearLayout(Parent);
             DialogRoot.Orientation = Orientation.Vertical;
             int CellPadding = Parent.Resources.GetDimensionPixelSize(Resource.Dimension.KeyValueCellPadding);
-            Units Converter = Global.Units;
+            Units Converter = Settings.GetQuantityFormatter();
 
             // Set Loadcase
             BeamAnalysisLibrary.Beam.Loadcase SelectedLoadcase = SelectedBeam.BeamLoadcases.FindLoadcaseFromTitle(LoadcaseList[0]);
@@ -33,7 +33,7 @@ namespace BeamAnalysisGlobal
             // Position starts at -1, which is out of range, so readings show "-" until a valid
             // position is entered.
             LinearLayout LimpingPanel = ButtonStyleLibrary.CreateControlPanel(Parent, "Position", CellPadding, DialogRoot);
-            EditText PositionView = LimpingPanel.GetChildAt(0).JumpToNext() as EditText;
+            EditText PositionView = LimpingPanel.GetChildAt(1) as EditText;
             ((TextView)PositionView).Text = Converter.Format(Units.Quantities.m, 0);
             PositionView.AfterTextChanged += delegate // Values on the fly
             {
@@ -56,8 +56,8 @@ namespace BeamAnalysisGlobal
 
             // Defined Loadcase
             LinearLayout LoadPanel = ButtonStyleLibrary.CreateControlPanel(Parent, "Loadcase", CellPadding, DialogRoot);
-            Spinner LoadButton = LoadPanel.GetChildAt(0).JumpToNext() as Spinner;
-            LoadButton.SetAdapter(Utility.ListAdapter(Parent, LoadcaseList, false, true));
+            Spinner LoadButton = LoadPanel.GetChildAt(1) as Spinner;
+            LoadButton.Adapter = Utility.ListAdapter(Parent, LoadcaseList, false, true);
             LoadButton.ItemSelected += delegate(object sender, AdapterView.ItemSelectedEventArgs e)
             {
                 SelectedLoadcase = SelectedBeam.BeamLoadcases.FindLoadcaseFromTitle(LoadcaseList[e.Position]);
@@ -89,7 +89,7 @@ namespace BeamAnalysisGlobal
                     decimal Deflection = 0, Slope = 0;
                     // Deflection is scaled by 1000 for mm display below, so it is taken to be in
                     // metres; Position is passed as entered.
-                    SelectedLoadcase.Analysis.DeflectionAndSlopeAt(Position, ref Deflection, ref Slope);
+                    SelectedLoadcase.Analysis.DeflectionAndSlopeAt(Position, out Deflection, out Slope);
                     
                     // Update views
                     ((TextView)MomentView).Text = Converter.Format(Units.Quantities.kNm, SelectedLoadcase.Analysis.MomentAt(Converter.Revert(Position, Units.Quantities.m)).Value);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using BeamAnalysisLibrary;
-using BeamAnalysisLibrary.AnalysisSolver;
+using static BeamAnalysisLibrary.AnalysisSolver;
 using Android.Content;
 using Android.App;
 using Android.Graphics.Drawables;
@@ -293,12 +293,12 @@ namespace BeamAnalysisGlobal
                 List<string> LoadcaseList = new List<string>();
 
                 //Initialize objects
-                Utility.Converter Converter = Settings.GetQuantityFormatter();
+                Units Converter = Settings.GetQuantityFormatter();
                 Beam SelectedBeam = Project.CurrentBeam;
                 Beam.Loadcase SelectedLoadcase = SelectedBeam.BeamLoadcases.ActiveLoadcase;
                 LoadcaseList = SelectedBeam.BeamLoadcases.AnalyzedLoadcaseTitles();
                 // KeyValues follows the selected loadcase but is not read by the handlers below.
-                Dictionary<Beam.Loadcase.KeyValues, Beam.Loadcase.ValuePair> KeyValues = SelectedLoadcase.Analysis.CriticalValues;
+                Analysis.KeyAnalysisValues KeyValues = SelectedLoadcase.Analysis.CriticalValues;
                 // BeamLength is in display units and bounds Position; Position is converted back
                 // to base units only when results are requested.
                 decimal BeamLength = Converter.Convert(SelectedBeam.Length, Units.Quantities.m);
@@ -326,9 +326,10 @@ namespace BeamAnalysisGlobal
                 {
                     try
                     {
-                        // GetLocalResults returns shear, moment, deflection and slope in that
-                        // order, going by how the indexes are used below.
-                        List<decimal> Locals = SelectedLoadcase.Analysis.GetLocalResults(Converter.Unconvert(Position, Converter.UnderlyingUnit(Units.Quantities.m)));
+                        // Shear, moment, deflection (in mm) and slope at Position, taken back to metres.
+                        decimal At = Converter.Revert(Position, Units.Quantities.m), Deflection, Slope;
+                        SelectedLoadcase.Analysis.DeflectionAndSlopeAt(At, out Deflection, out Slope);
+                        List<decimal> Locals = new List<decimal> { SelectedLoadcase.Analysis.ShearAt(At).Value, SelectedLoadcase.Analysis.MomentAt(At).Value, Deflection * 1000, Slope };
                         MomentView.Text = Converter.Format(Units.Quantities.kN_m, Locals[1]);
                         ShearView.Text = Converter.Format(Units.Quantities.kN, Locals[0]);
                         if (SelectedBeam.UserDefinedFlexuralStiffness)
@@ -405,7 +406,7 @@ namespace BeamAnalysisGlobal
                 {
                     // LoadcaseList holds only analysed loadcases, so the spinner position maps
                     // straight to a title with results.
-                    SelectedLoadcase = SelectedBeam.BeamLoadcases[LoadcaseList[e.Position]];
+                    SelectedLoadcase = SelectedBeam.BeamLoadcases.FindLoadcaseFromTitle(LoadcaseList[e.Position]);
                     KeyValues = SelectedLoadcase.Analysis.CriticalValues;
                     UpdateValues.Invoke(o, e);
                 };
@@ -464,7 +465,7 @@ namespace BeamAnalysisGlobal
             {
                 if (result == Utility.PromptResponses.Positive)
                 {
-                    Path = Project.CurrentBeamFragment.FragmentView.CaptureDrawingToFile();
+                    Path = Project.CurrentBeamFragment.FragmentView.CaptureDrawingToFile(-1);
                     if (!string.IsNullOrEmpty(Path))
                     {
                         Utility.AddMediaFileToGallery(Home, Path);
@@ -501,7 +502,7 @@ namespace BeamAnalysisGlobal
             ViewerFragment CurrentFragment = (ViewerFragment)((ViewerTabsPagerAdapter)ViewerTabs.Adapter).GetItem(ViewerTabs.CurrentItem);
             if (result == Utility.PromptResponses.Positive) //Export current matrix
             {
-                Path = await CurrentFragment.MatrixViewer.CaptureMatrixToImageFile();
+                Path = await CurrentFragment.MatrixViewer.CaptureMatrixToImageFile(-1);
                 if (!string.IsNullOrEmpty(Path))
                 {
                     Utility.AddMediaFileToGallery(Caller, Path);
@@ -587,7 +588,7 @@ namespace BeamAnalysisGlobal
             // An index out of range, or one that does not map to an entry, gives black instead of
             // an exception.
             try { return ColorLibrary[ColorNames[Index]].Value; }
-            catch { return Color.Black; }
+            catch { return Android.Graphics.Color.Black; }
         }
         internal static Utility.ColorEntity ColorEntityFromIndex(int Index)
         {

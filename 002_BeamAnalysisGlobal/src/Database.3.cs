@@ -135,7 +135,7 @@ namespace BeamAnalysisGlobal
                     string Seed = Payload[Utility.RandomInt(2, 26)].ToString() + Payload[Utility.RandomInt(0, 34)].ToString() + Payload[(int)(Utility.RandomInt((long)(AppVersion.Replace(".", "").GetHashCode() + Settings.InstallDate.GetHashCode() + DateTime.Now.Ticks) * 0.20f))];
                     
                     {
-                        Settings.LastTrialStatusCheckDate = DateTime.Now.ToString(); Settings.TrialCheckElapsedTime = 0; Settings.Save();
+                        Settings.LastTrialStatusCheckDate = DateTime.Now; Settings.TrialCheckElapsedTime = 0; Settings.Save();
 
                         DateTime StartTime = DateTime.Now;
                         while (true)
@@ -221,7 +221,7 @@ namespace BeamAnalysisGlobal
                     if (!string.IsNullOrEmpty(Utility.ToString(Utility.ToDouble(RecievedNodes[5]) + RecievedNodes[6].GetHashCode()) + RecievedNodes[7] + RecievedNodes[8] + RecievedNodes[9] + RecievedNodes[0] + RecievedNodes[1] + RecievedNodes[2] + RecievedNodes[3]))
                       RecievedNodes[4] = Seed;
 
-                    if (!RecievedNodes[4].Contains(Utility.RandomInt((long)(Utility.ToString((long)(long.Parse(Settings.InstallDate.Replace("/", "").Replace(" ", "").Replace(":", ""))) + Utility.ToDouble(RecievedNodes[0])) + Utility.ToString((long)(long.Parse(Settings.UserRegistrationDate.Replace("/", "").Replace(" ", "").Replace(":", ""))) + Utility.ToDouble(RecievedNodes[1])) + ((long)SecSeed / (long)SecSeed))) + RecievedNodes[0] + RecievedNodes[1]))
+                    if (!RecievedNodes[4].Contains(Utility.RandomInt((Utility.ToString((long)(long.Parse(Settings.InstallDate.Replace("/", "").Replace(" ", "").Replace(":", ""))) + Utility.ToDouble(RecievedNodes[0])) + Utility.ToString((long)(long.Parse(Settings.UserRegistrationDate.Replace("/", "").Replace(" ", "").Replace(":", ""))) + Utility.ToDouble(RecievedNodes[1])) + ((long)SecSeed / (long)SecSeed))) + RecievedNodes[0] + RecievedNodes[1]))
                     {
                     }
 
@@ -494,7 +494,7 @@ namespace BeamAnalysisGlobal
                         Status = int.Parse(Message[0]);
                         MessageShown = bool.Parse(Message[1]);
 
-                        if (MessageShown) { Message.Remove(Message[1]); Message.Remove(Message[0]); Message.Add(DateTime.Now.ToString()); Message.Add(true.ToString()); Settings.IsNotificationNew(Message[0], Utility.ListToString(Message, "|"), true); ShowMessage(Home, Message[1], Message[2], Message[3]); }
+                        if (MessageShown) { Message.Remove(Message[1]); Message.Remove(Message[0]); Message.Add(DateTime.Now.ToString()); Message.Add(true.ToString()); Settings.IsNotificationNew(Message[0], Utility.ListToString(Message, "|"), true); ShowMessage(Home, Message[1], Message[2], Message[3], null); }
                     }
 
                     if(Status == 1)

@@ -103,7 +103,7 @@ namespace BeamAnalysisGlobal
                     SettingCategories[setting.SettingCategory].Add(setting);
                 }
 
-                View SettingsLayout = (Home.GetSystemService(BeamAnalysisGlobal.HomeActivity.LayoutInflaterService) as LayoutInflater)
+                View SettingsLayout = (Home.GetSystemService(Context.LayoutInflaterService) as LayoutInflater)
                     .Inflate(Resource.Layout.settings_layout, null, false);
                 ListView SettingsListView = SettingsLayout.FindViewById<ListView>(Resource.Id.settingsListView);
 

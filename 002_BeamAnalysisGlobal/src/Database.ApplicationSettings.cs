@@ -293,7 +293,7 @@ namespace BeamAnalysisGlobal
 
                 // The beam, live load and solver enums come from other libraries. Their saved
                 // integers depend on the member order in those libraries.
-                DefaultBeamType = (Beam.Types)Utility.ReadDictionary(Source, "DefaultBeamType", (int)Beam.Types.End);
+                DefaultBeamType = (Beam.Types)Utility.ReadDictionary(Source, "DefaultBeamType", (int)Beam.Types.SimplySupported);
                 DefaultBeamNamePrefix = Utility.ReadDictionary(Source, "DefaultBeamNamePrefix", "Beam");
                 // These defaults are decimal literals, so values read back keep decimal precision
                 // for the beam properties they are later copied into.
@@ -302,7 +302,7 @@ namespace BeamAnalysisGlobal
                 DefaultUnitWeight = Utility.ReadDictionary(Source, "DefaultUnitWeight", 24M);
                 DefaultSpanLength = Utility.ReadDictionary(Source, "DefaultSpanLength", 5M);
                 DefaultNoOfSpans = Utility.ReadDictionary(Source, "DefaultNoOfSpans", 1);
-                DefaultLiveLoadSelection = (Beam.LiveLoading.LiveLoads)Utility.ReadDictionary(Source, "DefaultLiveLoadSelection", (int)Beam.LiveLoading.LiveLoads.IRF0);
+                DefaultLiveLoadSelection = (Beam.LiveLoading.LiveLoads)Utility.ReadDictionary(Source, "DefaultLiveLoadSelection", (int)Beam.LiveLoading.LiveLoads.UserDefined);
                 DefaultLiveLoadValue = Utility.ReadDictionary(Source, "DefaultLiveLoadValue", 1M);
                 DefaultYoungsModulus = Utility.ReadDictionary(Source, "DefaultYoungsModulus", 200000000M);
                 DefaultMomentOfInertia = Utility.ReadDictionary(Source, "DefaultMomentOfInertia", 0.0001M);

@@ -34,16 +34,6 @@ namespace BeamAnalysisGlobal
 
         private const int MAX_RETRIES = 5;
 
-        public static HomeScreen Home;
-        public static FloatingActionMenu ActionButton;
-        public static ViewPager Tabs;
-        public static ContentFragment ContentHostFragment;
-        public static LinearLayout AdPanel;
-        public static AdView AdViewer;
-
-        public static EventLogger EventLogs;
-        public static ApplicationSettings Settings;
-
         public static string ExportDiagramsFolder
         {
             get { return Utility.CreateFolder(ExportRootFolder, "Diagrams", createIfNotFound: true); }
@@ -68,22 +58,6 @@ namespace BeamAnalysisGlobal
         {
             get { return Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "CustomColors.dat"); }
         }
-
-        public static AppProject Project;
-
-        internal static List<string> ColorNames;
-
-        public static string ClipBoard = "";
-
-        public static bool ChangesMade = false;
-        internal static bool AwaitingOpenColorSelector = false;
-
-        public static FileSelectionModes PendingFileSelection = FileSelectionModes.None;
-
-        internal static List<Tuple<string, string>> AllTips = new List<Tuple<string, string>>();
-        internal static List<int> TipDisplayList = new List<int>();
-        internal static List<int> TipViewList = new List<int>();
-        internal static int TipViewIndex = 0;
 
         public static string ExampleProjectPath
         {

@@ -16,10 +16,11 @@ using Android.Util;
 using Android.Widget;
 using Android.Support.V4.App;
 using Android.Support.V7.Widget;
+using Environment = System.Environment;
 
 using BeamAnalysisLibrary;
 
-using Utility;
+using static BeamAnalysisGlobal.Utility;
 
 namespace BeamAnalysisGlobal
 {

@@ -15,6 +15,7 @@ using Android.Support.V4.App;
 using Android.Support.V4.View;
 
 using Math = System.Math;
+using Environment = System.Environment;
 using ST = System.Threading;
 
 namespace BeamAnalysisGlobal

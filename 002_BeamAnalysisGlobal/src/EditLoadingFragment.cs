@@ -1,6 +1,6 @@
 using Beam = BeamAnalysisLibrary.Beam;
-using Units;
-using Utility;
+using static BeamAnalysisGlobal.Units;
+using static BeamAnalysisGlobal.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,7 @@ using Android.Widget;
 using Android.OS;
 using Android.Support.V4.App;
 using Android.App;
+using Environment = System.Environment;
 
 namespace BeamAnalysisGlobal
 {
@@ -71,8 +72,8 @@ namespace BeamAnalysisGlobal
         private Dictionary<Beam.Load.Types, Quantities> LoadSymbols = new Dictionary<Beam.Load.Types, Quantities>()
         {
             { Beam.Load.Types.PointLoad, Quantities.kN },
-            { Beam.Load.Types.DistributedLoad, Quantities.kNpm },
-            { Beam.Load.Types.MomentLoad, Quantities.kNm },
+            { Beam.Load.Types.UDL, Quantities.kNpm },
+            { Beam.Load.Types.Moment, Quantities.kNm },
             { Beam.Load.Types.UVL, Quantities.kNpm }
         };
 
@@ -271,7 +272,7 @@ namespace BeamAnalysisGlobal
                 }
 
                  // Refresh the main UI display
-                Units.Units QuantityFormatter = Database.Settings.GetQuantityFormatter();
+                Units QuantityFormatter = Database.Settings.GetQuantityFormatter();
 
                 int SelectedEditLoadIndex = Database.Project.ActiveEdits[EditBeamName].SelectedLoadIndex;
                 int SelectedEditLoadcaseIndex = Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex;
@@ -289,7 +290,7 @@ namespace BeamAnalysisGlobal
                     EditLoadcase = SelectedEditItem.BeamLoadcases[SelectedEditLoadcaseIndex];
                     EditLoad = EditLoadcase.Loading[SelectedEditLoadIndex];
                     // Refresh Specific Load Properties
-                    if (EditLoad.Type == Beam.Load.Types.MomentLoad)
+                    if (EditLoad.Type == Beam.Load.Types.Moment)
                         Database.Project.ActiveEdits[EditBeamName].LoadTabBlockFlag = 4;
 
                     // Refresh Load Selection Dropdown
@@ -343,7 +344,7 @@ namespace BeamAnalysisGlobal
                         DirectionPanel.Visibility = ViewStates.Gone;
                         AnglePanel.Visibility = ViewStates.Gone;
                     }
-                    else if (EditLoad.Type == Beam.Load.Types.DistributedLoad || EditLoad.Type == Beam.Load.Types.UVL)
+                    else if (EditLoad.Type == Beam.Load.Types.UDL || EditLoad.Type == Beam.Load.Types.UVL)
                     {
                         RegisterField(LoadStartField, EditLoad.Orientation.DistanceFromLeft.ToString(), QuantityFormatter, Quantities.m, "Valid load start point expected", OutOfRangeErrorMessage: "Specified number is outside valid range", MinValue: 0, MaxValue: MAX_INT_NUM);
                         // The length of a distributed load must be nonzero, while its start point
@@ -362,7 +363,7 @@ namespace BeamAnalysisGlobal
                         DirectionPanel.Visibility = ViewStates.Gone;
                         AnglePanel.Visibility = ViewStates.Gone;
                     }
-                    else if (EditLoad.Type == Beam.Load.Types.MomentLoad)
+                    else if (EditLoad.Type == Beam.Load.Types.Moment)
                     {
                         RegisterField(LoadPositionField, EditLoad.Orientation.DistanceFromLeft.ToString(), QuantityFormatter, Quantities.m, "Valid load position expected", OutOfRangeErrorMessage: "Specified number is outside valid range", MinValue: 0, MaxValue: MAX_INT_NUM);
                         RegisterField(SelectDirectionField, LoadDirections, (int)EditLoad.Orientation.Direction - 1);
@@ -554,7 +555,9 @@ namespace BeamAnalysisGlobal
                 int SelectedEditLoadIndex = Database.Project.ActiveEdits[EditBeamName].SelectedLoadIndex;
                 int SelectedEditLoadcaseIndex = Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex;
                 Beam SelectedEditItem = Database.Project.ActiveEdits[EditBeamName].EditParameters;
-                SelectedEditItem.BeamLoadcases[SelectedEditLoadcaseIndex].Loading[SelectedEditLoadIndex].FlipUVLValues();
+                Beam.Load FlipLoad = SelectedEditItem.BeamLoadcases[SelectedEditLoadcaseIndex].Loading[SelectedEditLoadIndex];
+                decimal StartValue = FlipLoad.UVLStartValue; string Notice;
+                FlipLoad.ValidateUVLValueChange(true, FlipLoad.UVLEndValue, out Notice); FlipLoad.ValidateUVLValueChange(false, StartValue, out Notice);
 
                 RefreshFieldValue(SelectedEditItem, Resource.Id.Edit_Loading_LoadValueField);
                 RefreshFieldValue(SelectedEditItem, Resource.Id.Edit_Loading_LoadValue2Field);
@@ -638,7 +641,7 @@ namespace BeamAnalysisGlobal
             InputField.Tag = Validator;
         }
 
-        private void RegisterField(EditText InputField, string RawValue, Units.Units Formatter = null, Quantities Format = Quantities.None, string NotNumberErrorMessage = "", string NonDecimalErrorMessage = "", string OutOfRangeErrorMessage = "", decimal MinValue = 0m, decimal MaxValue = 0m)
+        private void RegisterField(EditText InputField, string RawValue, Units Formatter = null, Quantities Format = Quantities.None, string NotNumberErrorMessage = "", string NonDecimalErrorMessage = "", string OutOfRangeErrorMessage = "", decimal MinValue = 0m, decimal MaxValue = 0m)
         {
             InputFieldValidator Validator = new InputFieldValidator(InputField.Id, RawValue, new List<InputFieldCheck>(), Formatter, Format, MinValue, MaxValue);
             // A focused field keeps the raw value so typing is not disturbed. Unfocused fields
@@ -690,7 +693,7 @@ namespace BeamAnalysisGlobal
             // creation continues either way.
             if (DestEditLoadcase.Loading.IsSpanLoadingCrowded(LastSpan.Index))
             {
-                Utility.Utility.ShowAlert(Database.Home, "INPUT WARNING!",
+                Utility.ShowAlert(Database.Home, "INPUT WARNING!",
                     "The loading conditions on the beam span is tightly packed. Consider revising your load arrangements.", "OK");
             }
             DestEditLoadcase.FindFreePointForSpotLoad(NewLoad);
@@ -706,7 +709,7 @@ namespace BeamAnalysisGlobal
             Beam RefSource = Database.Project.ActiveEdits[EditBeamName].EditParameters;
             Beam.Loadcase EditLoadcase = RefSource.BeamLoadcases[Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex];
             Beam.Load DeleteLoad = EditLoadcase.Loading[Database.Project.ActiveEdits[EditBeamName].SelectedLoadIndex];
-            if (await Utility.Utility.ShowPrompt(Database.Home, "Delete Load?", "Are you sure you want to delete " +
+            if (await Utility.ShowPrompt(Database.Home, "Delete Load?", "Are you sure you want to delete " +
                 DeleteLoad.Name(false) + " (" + DeleteLoad.FormattedValue(Database.Settings.GetQuantityFormatter().Format, Database.Settings.LoadFormat) + ")?", "YES", "NO"))
             {
                 // Selection moves to the previous load. When the deleted load was the first one,
@@ -881,7 +884,7 @@ namespace BeamAnalysisGlobal
             if (NewFieldValue > MaxValueLimit)
             {
                 // Show the warning dialogue
-                Utility.Utility.ShowAlert(Database.Home, "WARNING!!!",
+                Utility.ShowAlert(Database.Home, "WARNING!!!",
                         "Using large input values can significantly reduce the performance of your device and make the app unusable.", "OK");
             }
         }
@@ -1009,7 +1012,7 @@ namespace BeamAnalysisGlobal
             // The hint tag holds "title|message" as built by RegisterField for ImageView. A "|"
             // inside the title would split the text in the wrong place.
             string[] TitleMsg = ((ImageView)sender).Tag.ToString().Split(char.Parse("|"));
-            Utility.Utility.ShowAlert(Database.Home, TitleMsg[0], TitleMsg[1], "OK");
+            Utility.ShowAlert(Database.Home, TitleMsg[0], TitleMsg[1], "OK");
         }
      
         #endregion
@@ -1021,7 +1024,7 @@ namespace BeamAnalysisGlobal
             // callback is swallowed and the edited value is not pushed back through
             // UpdateBeamValue.
             Database.Project.ActiveEdits[EditBeamName].LoadTabBlockFlag = 1; // Since we do not want to update the actual field that called for this, we block just one level of callback
-            Units.Units QuantityFormatter = Database.Settings.GetQuantityFormatter();
+            Units QuantityFormatter = Database.Settings.GetQuantityFormatter();
             RegisterField(SelectLoadField, Database.Project.ActiveEdits[EditBeamName].EditParameters.BeamLoadcases[Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex].Loading.GenerateLoadNames(QuantityFormatter.Format, Database.Settings.LoadFormat, "Load"), Database.Project.ActiveEdits[EditBeamName].SelectedLoadIndex - 1);
         }
        

@@ -5,6 +5,7 @@ using Android.OS;
 using Android.Support.V4.App;
 using Android.Views;
 using Android.Widget;
+using Environment = System.Environment;
 
 namespace BeamAnalysisGlobal
 {

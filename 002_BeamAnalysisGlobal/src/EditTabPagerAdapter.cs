@@ -251,7 +251,7 @@ namespace BeamAnalysisGlobal
         {
             void RefreshDisplay();
             string OnLeaving();
-            bool HasInputErrors(bool ShowError);
+            bool HasInputErrors(bool ShowError = true);
         }
 
         #endregion

@@ -6,6 +6,7 @@ using Android.Views;
 using BeamAnalysisLibrary;
 using static BeamAnalysisLibrary.Beam.Load;
 using static BeamAnalysisLibrary.Beam.Segment;
+using Types = BeamAnalysisLibrary.Beam.Load.Types;
 using static BeamAnalysisGlobal.Utility;
 
 namespace BeamAnalysisGlobal
@@ -133,19 +134,19 @@ namespace BeamAnalysisGlobal
 					Window.Dismiss();
 					if (!HasActiveLoadcase)
 					{
-						PromptToCreateNewLoadcase(Display, PromptTitle, PromptNoLoadcase, SelectedBeam, false, -1, true, Types.Uniform, SpanIndex);
+						PromptToCreateNewLoadcase(Display, PromptTitle, PromptNoLoadcase, SelectedBeam, false, -1, true, Types.UDL, SpanIndex);
 						return;
 					}
 					else if (HasActiveLoadcase)
                     {
 						if (IsActiveLoadcaseAuto)
 						{
-							PromptToCreateNewLoadcase(Display, PromptTitle, PromptAutoLoadcase, SelectedBeam, false, -1, true, Types.Uniform, SpanIndex);
+							PromptToCreateNewLoadcase(Display, PromptTitle, PromptAutoLoadcase, SelectedBeam, false, -1, true, Types.UDL, SpanIndex);
 							return;
 						}
 					}
 						
-					CreateNewLoad(Display, Types.Uniform, SelectedBeam, SelectedBeam.BeamLoadcases.ActiveLoadcase, SpanIndex);
+					CreateNewLoad(Display, Types.UDL, SelectedBeam, SelectedBeam.BeamLoadcases.ActiveLoadcase, SpanIndex);
 				};
 
 				UseText = WindowView2.FindViewById<TextView>(Resource.Id.Dialog_DispMenu_06_02);
@@ -156,19 +157,19 @@ namespace BeamAnalysisGlobal
 					Window.Dismiss();
 					if (!HasActiveLoadcase)
 					{
-						PromptToCreateNewLoadcase(Display, PromptTitle, PromptNoLoadcase, SelectedBeam, false, -1, true, Types.VaryingUniform, SpanIndex);
+						PromptToCreateNewLoadcase(Display, PromptTitle, PromptNoLoadcase, SelectedBeam, false, -1, true, Types.UVL, SpanIndex);
 						return;
 					}
 					else if (HasActiveLoadcase)
 					{
 						if (IsActiveLoadcaseAuto)
 						{
-							PromptToCreateNewLoadcase(Display, PromptTitle, PromptAutoLoadcase, SelectedBeam, false, -1, true, Types.VaryingUniform, SpanIndex);
+							PromptToCreateNewLoadcase(Display, PromptTitle, PromptAutoLoadcase, SelectedBeam, false, -1, true, Types.UVL, SpanIndex);
 							return;
 						}
 					}
 
-					CreateNewLoad(Display, Types.VaryingUniform, SelectedBeam, SelectedBeam.BeamLoadcases.ActiveLoadcase, SpanIndex);
+					CreateNewLoad(Display, Types.UVL, SelectedBeam, SelectedBeam.BeamLoadcases.ActiveLoadcase, SpanIndex);
 				};
 
 				UseText = WindowView2.FindViewById<TextView>(Resource.Id.Dialog_DispMenu_06_03);
@@ -179,19 +180,19 @@ namespace BeamAnalysisGlobal
 					Window.Dismiss();
 					if (!HasActiveLoadcase)
 					{
-						PromptToCreateNewLoadcase(Display, PromptTitle, PromptNoLoadcase, SelectedBeam, false, -1, true, Types.SpotLoad, SpanIndex);
+						PromptToCreateNewLoadcase(Display, PromptTitle, PromptNoLoadcase, SelectedBeam, false, -1, true, Types.PointLoad, SpanIndex);
 						return;
 					}
 					else if (HasActiveLoadcase)
 					{
 						if (IsActiveLoadcaseAuto)
 						{
-							PromptToCreateNewLoadcase(Display, PromptTitle, PromptAutoLoadcase, SelectedBeam, false, -1, true, Types.SpotLoad, SpanIndex);
+							PromptToCreateNewLoadcase(Display, PromptTitle, PromptAutoLoadcase, SelectedBeam, false, -1, true, Types.PointLoad, SpanIndex);
 							return;
 						}
 					}
 
-					CreateNewLoad(Display, Types.SpotLoad, SelectedBeam, SelectedBeam.BeamLoadcases.ActiveLoadcase, SpanIndex);
+					CreateNewLoad(Display, Types.PointLoad, SelectedBeam, SelectedBeam.BeamLoadcases.ActiveLoadcase, SpanIndex);
 				};
 
 				UseText = WindowView2.FindViewById<TextView>(Resource.Id.Dialog_DispMenu_06_04);
@@ -503,7 +504,7 @@ namespace BeamAnalysisGlobal
 				UseText.Text = "Vx: " + Converter.Format(Units.Quantities.kN, SelectedBeam.BeamLoadcases.ActiveLoadcase.Analysis.Reactions[SelectedSupport.Index].VerticalComponent);
 
 				UseText = WindowView.FindViewById<TextView>(Resource.Id.Dialog_DispMenu_04_05);
-				if (SelectedSupport.Type != Beam.Support.Types.R_Roller)
+				if (SelectedSupport.Type != Beam.Support.Types.Roller)
 				{
 					HeaderCount++;
 					UseText.Text = "Hx: " + Converter.Format(Units.Quantities.kN, SelectedBeam.BeamLoadcases.ActiveLoadcase.Analysis.Reactions[SelectedSupport.Index].HorizontalComponent);
@@ -512,7 +513,7 @@ namespace BeamAnalysisGlobal
 					UseText.Visibility = ViewStates.Gone;
 
 				UseText = WindowView.FindViewById<TextView>(Resource.Id.Dialog_DispMenu_04_07);
-				if (SelectedSupport.Type == Beam.Support.Types.R_Fixed)
+				if (SelectedSupport.Type == Beam.Support.Types.Fixed)
 				{
 					HeaderCount++;
 					UseText.Text = "Mx: " + Converter.Format(Units.Quantities.kNm, SelectedBeam.BeamLoadcases.ActiveLoadcase.Analysis.Reactions[SelectedSupport.Index].MomentComponent);
@@ -677,7 +678,7 @@ namespace BeamAnalysisGlobal
 		#endregion
 		
 		//Prompt Loadcase Creation...
-		private void PromptToCreateNewLoadcase(CustomBeamView Display, string PromptTitle, string PromptMessage, Beam CurrentBeam, bool ActionShowEditTab = false, int SelectedTab = 0, bool ActionCreateNewLoad = false, Types TypeToCreate = Types.SpotLoad, int CreateOnSpanIndex = -1)
+		private void PromptToCreateNewLoadcase(CustomBeamView Display, string PromptTitle, string PromptMessage, Beam CurrentBeam, bool ActionShowEditTab = false, int SelectedTab = 0, bool ActionCreateNewLoad = false, Types TypeToCreate = Types.PointLoad, int CreateOnSpanIndex = -1)
 		{
 			ShowPrompt(Database.Home, PromptTitle, PromptMessage, "YES", "NO", -300, delegate(int ReturnID, bool Response)
             {
@@ -707,25 +708,25 @@ namespace BeamAnalysisGlobal
 		private void CreateNewLoad(CustomBeamView Display, Types Type, Beam SelectedBeam, Beam.Loadcase SelectedLoadcase, int SpanIndex)
 		{
 			Beam.Segment BeamSegment = SelectedBeam.BeamSegments[SpanIndex];
-			Beam.Load NewLoad = SelectedLoadcase.Loading.Add(Types.SpotLoad, 10, new Beam.Load.LoadOrientation(BeamSegment, BeamSegment.Length / 2), BeamSegment);
+			Beam.Load NewLoad = SelectedLoadcase.Loading.Add(Types.PointLoad, 10, new Beam.Load.LoadOrientation(BeamSegment, BeamSegment.Length / 2), BeamSegment);
 			SelectedLoadcase.FindFreePointForSpotLoad(NewLoad);
 			
 			if(SelectedLoadcase.Loading.LoadCount(BeamSegment.Index) == 1)
 			{
 				switch(Type)
 				{
-					case Types.SpotLoad:
-						NewLoad.Orientation.UpdateToDefault(Types.SpotLoad);
+					case Types.PointLoad:
+						NewLoad.Orientation.UpdateToDefault(Types.PointLoad);
 						break;
 
-					case Types.Uniform:
-						NewLoad.Type = Types.Uniform;
-						NewLoad.Orientation.UpdateToDefault(Types.Uniform);
+					case Types.UDL:
+						NewLoad.Type = Types.UDL;
+						NewLoad.Orientation.UpdateToDefault(Types.UDL);
 						break;
 
-					case Types.VaryingUniform:
-						NewLoad.Type = Types.VaryingUniform;
-						NewLoad.Orientation.UpdateToDefault(Types.VaryingUniform);
+					case Types.UVL:
+						NewLoad.Type = Types.UVL;
+						NewLoad.Orientation.UpdateToDefault(Types.UVL);
 						break;
 
 					case Types.Moment:
@@ -738,8 +739,8 @@ namespace BeamAnalysisGlobal
 			{
 				switch (Type)
 				{
-					case Types.Uniform: NewLoad.Type = Types.Uniform; break;
-					case Types.VaryingUniform: NewLoad.Type = Types.VaryingUniform; break;
+					case Types.UDL: NewLoad.Type = Types.UDL; break;
+					case Types.UVL: NewLoad.Type = Types.UVL; break;
 					case Types.Moment: NewLoad.Type = Types.Moment; break;
 					default: break;
 				}

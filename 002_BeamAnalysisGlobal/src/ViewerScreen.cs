@@ -91,7 +91,7 @@ namespace BeamAnalysisGlobal
 
             SetSupportActionBar(actionBar);
 
-            SupportActionBar.Title = (ViewMode == ViewTypes.MATRICES ? "View Matrices" : "View Report(s)");
+            SupportActionBar.Title = (ViewMode == ViewTypes.Matrix ? "View Matrices" : "View Report(s)");
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
             SupportActionBar.SetHomeButtonEnabled(true);
 
@@ -189,7 +189,7 @@ namespace BeamAnalysisGlobal
 
         void StartExport()
         {
-            if (ViewMode == ViewTypes.MATRICES)
+            if (ViewMode == ViewTypes.Matrix)
             {
                 Database.ExportMatrices(this);
             }

@@ -38,12 +38,12 @@ namespace BeamAnalysisGlobal
 
 			// BeamIndexFromName is treated as 1-based here: after subtracting one, a result below
 			// zero means the beam is no longer in the project, and the pager is told to drop the
-			// tab with POSITION_NONE.
+			// tab with PositionNone.
 			Index = Index - 1;
 
 			if (Index >= 0) return Index;
 
-			return POSITION_NONE;
+			return PositionNone;
 		}
 
 		public override ICharSequence GetPageTitleFormatted (int Position) { return new Java.Lang.String (TabTitles [Position]); }

@@ -31,7 +31,9 @@ namespace Android.Views
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<TouchEventArgs> Touch;
 
-        public int Id { get; internal set; } = -1;
+        public int Id { get; set; } = -1;
+
+        public void SetPadding(int left, int top, int right, int bottom) { }
 
         public Java.Lang.Object Tag { get; set; }
 
