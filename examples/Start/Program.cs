@@ -21,19 +21,10 @@ namespace Start
     {
         public static void Main(string[] args)
         {
-            string device = Path.GetFullPath(args.Length > 0 ? args[0] : "device");
-            System.Environment.SetEnvironmentVariable("HOME", Path.Combine(device, "home"));
-            if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("EXTERNAL_STORAGE")))
-                System.Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(device, "sdcard"));
-            Directory.CreateDirectory(System.Environment.GetEnvironmentVariable("EXTERNAL_STORAGE"));
-
-            Type launcher = typeof(BeamAnalysisGlobal.SplashScreen).Assembly.GetTypes()
-                .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-
             BlockingCollection<string> input = new BlockingCollection<string>();
             new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Add(line); input.CompleteAdding(); }) { IsBackground = true }.Start();
 
-            Host.Launch(launcher);
+            Launch(args.Length > 0 ? args[0] : "device");
             string shown = "";
             while (Host.CurrentActivity != null)
             {
@@ -43,6 +34,20 @@ namespace Start
                 shown = now;
                 if (input.TryTake(out string command) && !Act(command.Trim())) break;
             }
+        }
+
+        /// <summary>Starts the app on the device folder named (its home, and its EXTERNAL_STORAGE unless that is set).</summary>
+        public static void Launch(string deviceFolder)
+        {
+            string device = Path.GetFullPath(deviceFolder);
+            System.Environment.SetEnvironmentVariable("HOME", Path.Combine(device, "home"));
+            if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("EXTERNAL_STORAGE")))
+                System.Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(device, "sdcard"));
+            Directory.CreateDirectory(System.Environment.GetEnvironmentVariable("EXTERNAL_STORAGE"));
+
+            Type launcher = typeof(BeamAnalysisGlobal.SplashScreen).Assembly.GetTypes()
+                .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            Host.Launch(launcher);
         }
 
         /// <summary>The windows showing, top last: the activity's, then dialogs and popups.</summary>
@@ -63,7 +68,7 @@ namespace Start
                     foreach (View child in Visible(group.GetChildAt(i))) yield return child;
         }
 
-        private static string Describe()
+        public static string Describe()
         {
             List<string> lines = new List<string> { "== " + Host.CurrentActivity.GetType().Name };
             foreach (Dialog dialog in Host.Dialogs.Where(d => d.IsShowing)) lines.Add("-- dialog: " + dialog.Title);
@@ -77,7 +82,7 @@ namespace Start
             return string.Join(System.Environment.NewLine, lines);
         }
 
-        private static bool Act(string command)
+        public static bool Act(string command)
         {
             string[] words = command.Split(' ', 3);
             View top = Windows().Last();

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using Android.App;
+using BeamAnalysisGlobal;
+
+namespace BeamAnalysis.Tests
+{
+    /// <summary>
+    /// Starts the app as examples/Start does, on its own device folder (home and EXTERNAL_STORAGE), and acts on it as
+    /// a person does, through the start's own commands ("tap TEXT", "type N TEXT", "back").
+    /// </summary>
+    internal static class AppDriver
+    {
+        public static string Device;
+
+        /// <summary>Starts the app; a new device folder unless one is given (a second start on the same device).</summary>
+        public static void Start(string DeviceFolder = null)
+        {
+            Device = DeviceFolder ?? Path.Combine(Path.GetTempPath(), "BeamAnalysisTests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("EXTERNAL_STORAGE", Path.Combine(Device, "sdcard"));
+            NewProcess();
+            global::Start.Program.Launch(Device);
+        }
+
+        /// <summary>Gives the app's static Database what a new process starts with, where a start reads it.</summary>
+        private static void NewProcess()
+        {
+            Database.Storage = new string[5];
+            Database.HasPromptedForDemo = false;
+        }
+
+        /// <summary>Starts the app on a new device and registers it, ending on the home screen.</summary>
+        public static void StartRegistered()
+        {
+            Start();
+            WaitFor("I agree to the terms of use");
+            Do("tap I agree to the terms of use", "tap ACCEPT");
+            WaitFor("Register Your App!");
+            Do("type 1 Ada", "type 2 Lagos, Nigeria", "type 3 ada@example.com", "tap CONTINUE");
+            WaitFor("View Demo");
+        }
+
+        /// <summary>What is shown, as the start prints it.</summary>
+        public static string Shown => global::Start.Program.Describe();
+
+        public static bool WaitFor(string Text, int Seconds = 20)
+        {
+            return Host.RunUntil(() => Shown.Contains(Text), TimeSpan.FromSeconds(Seconds));
+        }
+
+        public static void Do(params string[] Commands)
+        {
+            foreach (string Command in Commands)
+            {
+                global::Start.Program.Act(Command);
+                Host.RunUntilIdle();
+            }
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.IO;
+using Android.App;
+using BeamAnalysisGlobal;
+using Xunit;
+
+namespace BeamAnalysis.Tests
+{
+    /// <summary>
+    /// The start: SplashScreen, then the terms and registration on a first start, then HomeScreen.
+    /// </summary>
+    public class AppStartTests
+    {
+        [Fact]
+        public void FirstStartAsksForTermsAndRegistration()
+        {
+            AppDriver.Start();
+            Assert.True(AppDriver.WaitFor("I agree to the terms of use"));
+            Assert.IsType<SplashScreen>(Host.CurrentActivity);
+
+            AppDriver.Do("tap I agree to the terms of use", "tap ACCEPT");
+            Assert.True(AppDriver.WaitFor("Register Your App!"));
+
+            AppDriver.Do("tap CONTINUE");
+            Assert.Contains("Please, specify a valid name.", Host.Toasts);
+            Assert.Contains("-- dialog: Register Your App!", AppDriver.Shown);
+
+            AppDriver.Do("type 1 Ada", "type 2 Lagos, Nigeria", "type 3 ada@example.com", "tap CONTINUE");
+            Assert.True(AppDriver.WaitFor("View Demo"), AppDriver.Shown);
+            Assert.IsType<HomeScreen>(Host.CurrentActivity);
+            Assert.Contains("Registration Successful!", Host.Toasts);
+            Assert.Equal("Ada", Database.Settings.UserName);
+        }
+
+        [Fact]
+        public void SecondStartGoesStraightHome()
+        {
+            AppDriver.StartRegistered();
+            string Device = AppDriver.Device;
+
+            AppDriver.Start(Device);
+            Assert.True(Host.RunUntil(() => Host.CurrentActivity is HomeScreen, System.TimeSpan.FromSeconds(20)));
+            Assert.DoesNotContain("Terms of Use", AppDriver.Shown);
+            Assert.DoesNotContain("Register Your App!", AppDriver.Shown);
+            Assert.Equal("Ada", Database.Settings.UserName);
+        }
+
+        [Fact]
+        public void ExampleProjectOpensOnFirstStart()
+        {
+            AppDriver.StartRegistered();
+            AppDriver.Do("tap YES");
+            Assert.True(AppDriver.WaitFor("Example Project.xml Opened!"), AppDriver.Shown);
+            Assert.Equal(2, Database.Project.Beams.Count);
+            Assert.True(File.Exists(Database.ExampleProjectPath));
+        }
+    }
+}
