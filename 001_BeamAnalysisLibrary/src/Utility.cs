@@ -214,14 +214,22 @@ namespace BeamAnalysisLibrary
                 Fragment Section = Loadcase.Analysis.Sections.Add(Start, End - Start, ref Span, new Fragment.FragmentEnd(0, LeftType), new Fragment.FragmentEnd(0, RightType));
                 if (Load == null) continue;
 
+                // A fragment carries one distributed load: the sum of all those over it.
+                decimal W1 = 0, W2 = 0;
+                bool Varying = false;
+                foreach (Beam.Load Each in Loadcase.Loading)
+                {
+                    if (!Each.IsDistributedLoad || Each.StartPointOnBeam() > Start || Each.EndPointOnBeam() < End) continue;
+                    Varying |= Each.Type == Beam.Load.Types.UVL;
+                    W1 += Each.Type == Beam.Load.Types.UDL ? Each.Value : Interpolate(Start, Each.StartPointOnBeam(), Each.EndPointOnBeam(), Each.UVLStartValue, Each.UVLEndValue);
+                    W2 += Each.Type == Beam.Load.Types.UDL ? Each.Value : Interpolate(End, Each.StartPointOnBeam(), Each.EndPointOnBeam(), Each.UVLStartValue, Each.UVLEndValue);
+                }
+
                 Beam.Load.LoadOrientation Orientation = new Beam.Load.LoadOrientation(Span, Start - Span.StartPoint, End - Start, 0);
-                if (Load.Type == Beam.Load.Types.UDL)
-                    Section.Loading.Add(new Beam.Load(null, Beam.Load.Types.UDL, Load.Value, ref Orientation, ref Span, 1));
+                if (!Varying)
+                    Section.Loading.Add(new Beam.Load(null, Beam.Load.Types.UDL, W1, ref Orientation, ref Span, 1));
                 else
-                    Section.Loading.Add(new Beam.Load(null,
-                        Interpolate(Start, Load.StartPointOnBeam(), Load.EndPointOnBeam(), Load.UVLStartValue, Load.UVLEndValue),
-                        Interpolate(End, Load.StartPointOnBeam(), Load.EndPointOnBeam(), Load.UVLStartValue, Load.UVLEndValue),
-                        ref Orientation, ref Span, 1));
+                    Section.Loading.Add(new Beam.Load(null, W1, W2, ref Orientation, ref Span, 1));
             }
         }
 

@@ -50,12 +50,13 @@ namespace Start
             Host.Launch(launcher);
         }
 
-        /// <summary>The windows showing, top last: the activity's, then dialogs and popups.</summary>
+        /// <summary>The windows showing, top last: the activity's, then dialogs and popups in the order shown.</summary>
         private static List<View> Windows()
         {
             List<View> windows = new List<View> { Host.CurrentActivity.Window.DecorView };
-            windows.AddRange(Host.Dialogs.Where(d => d.IsShowing).Select(d => d.Window.DecorView));
-            windows.AddRange(Host.PopupWindows.Where(w => w.IsShowing).Select(w => w.ContentView));
+            foreach (object shown in Host.Overlays.Reverse().Distinct().Reverse())
+                if (shown is Dialog dialog && dialog.IsShowing) windows.Add(dialog.Window.DecorView);
+                else if (shown is PopupWindow window && window.IsShowing) windows.Add(window.ContentView);
             return windows;
         }
 

@@ -27,6 +27,7 @@ namespace BeamAnalysis.Tests
         {
             Database.Storage = new string[5];
             Database.HasPromptedForDemo = false;
+            Database.ChangesMade = false;
         }
 
         /// <summary>Starts the app on a new device and registers it, ending on the home screen.</summary>

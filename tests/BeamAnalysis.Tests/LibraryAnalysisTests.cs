@@ -112,6 +112,19 @@ namespace BeamAnalysis.Tests
         }
 
         [Fact]
+        public void OverlappingUDLsAddUp()
+        {
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 5, out Beam.Loadcase Case);
+            AddUDL(Case, Beam.BeamSegments[1], 10, 0, 5);
+            AddUDL(Case, Beam.BeamSegments[1], 5, 0, 2.5m);
+
+            Assert.True(Beam.PerformAnalysis(""));
+            Assert.Equal(34.375m, Case.Analysis.Reactions[1].VerticalComponent, 8);                // 25 + 12.5 x 3.75 / 5
+            Assert.Equal(28.125m, Case.Analysis.Reactions[2].VerticalComponent, 8);
+            Assert.True(Case.Analysis.AreChecksOK());
+        }
+
+        [Fact]
         public void MomentLoad()
         {
             Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);

@@ -8,7 +8,7 @@
 //   the time is up (false). Posted delays are real time. The thread that calls these becomes the UI thread.
 // - What a person would see: CurrentActivity (the top one), OptionsMenu (its options menu: choose an item with
 //   OptionsMenu.PerformIdentifierAction(id, MenuPerformFlags.None)), Toasts (their texts), Dialogs and PopupWindows
-//   (each one shown, with IsShowing), PopupMenus (those open), Intents (intents for other apps: recorded, not carried
+//   (each one shown, with IsShowing), Overlays (dialogs, popup windows and menus in the order shown), PopupMenus (those open), Intents (intents for other apps: recorded, not carried
 //   out). The screen is ScreenWidth x ScreenHeight pixels.
 // - A person's actions: Tap(view, x, y) and Touch(view, action, x0, y0, x1, y1...) (through the activity's
 //   DispatchTouchEvent when the view is in its window; positions relative to the view), PressBack() (closes the
@@ -55,6 +55,7 @@ namespace Android.App
         public static IReadOnlyList<string> Toasts => Locked(() => toasts.ToArray());
         public static IReadOnlyList<Dialog> Dialogs => Locked(() => dialogs.ToArray());
         public static IReadOnlyList<PopupWindow> PopupWindows => Locked(() => popupWindows.ToArray());
+        public static IReadOnlyList<object> Overlays => Locked(() => overlays.ToArray());
         public static IReadOnlyList<PopupMenu> PopupMenus => Locked(() => popupMenus.ToArray());
         public static IReadOnlyList<Intent> Intents => Locked(() => intents.ToArray());
 
