@@ -392,10 +392,9 @@ namespace BeamAnalysisGlobal
                 };
                 PositionView.AfterTextChanged += (o, e) =>
                 {
-                    // Writing Text from inside AfterTextChanged fires the event again; an empty
-                    // field becomes a formatted zero instead of staying blank.
-                    if (PositionView.Text.ToString() == "") { PositionView.Text = Converter.Format(Units.Quantities.m, 0); }
-                    else { PositionView.Text = (Position = Utility.RangeConform(Converter.Unconvert(PositionView.Text), 0M, BeamLength)).ToString(); }
+                    // Text is left as typed (writing it here would fire this event again without
+                    // end); an empty field reads as zero and FocusChange formats the field.
+                    Position = Utility.RangeConform(Converter.Unconvert(PositionView.Text), 0M, BeamLength);
                     UpdateValues.Invoke(o, e);
                 };
                 Spinner Selection = view.FindViewById<Spinner>(Resource.Id.optionsBox);
@@ -461,7 +460,7 @@ namespace BeamAnalysisGlobal
         {            
             string Path = "";            
             Utility.PromptResponses result = await Utility.ShowPrompt(Home, "Export Diagram(s)", "Do you want to export the beam diagram for the current loadcase or all available loadcase(s)?", "Current", "All", "Cancel", true);
-            if (result != Utility.PromptResponses.Cancel)
+            if (result != Utility.PromptResponses.Cancel && result != Utility.PromptResponses.Neutral)
             {
                 if (result == Utility.PromptResponses.Positive)
                 {
@@ -527,7 +526,7 @@ namespace BeamAnalysisGlobal
                     else { Utility.Notify("Matrix Export Failed!", Error: true); }
                     Utility.CloseProgressDialog(Caller, Status);
                 }
-                else if (result == Utility.PromptResponses.Cancel) //Export matrices all as txt file
+                else if (result == Utility.PromptResponses.Neutral) //Export matrices all as txt file
                 {
                     ProgressDialog Status = Utility.ShowProgressDialog(Caller, "Exporting Matrices to Text File...");
                     string CSV = await CurrentFragment.MatrixViewer.CaptureMatrixToCSV(Status);
@@ -546,7 +545,7 @@ namespace BeamAnalysisGlobal
         {
             Utility.PromptResponses result = await Utility.ShowPrompt(Caller, "Export Report(s)", "Do you want to export analysis report for the current loadcase or all analyzed loadcase(s)?", "Current", "All", "Cancel", true);
             ViewerFragment CurrentFragment = (ViewerFragment)((ViewerTabsPagerAdapter)ViewerTabs.Adapter).GetItem(ViewerTabs.CurrentItem);
-            if (result != Utility.PromptResponses.Cancel)
+            if (result != Utility.PromptResponses.Cancel && result != Utility.PromptResponses.Neutral)
             {
                 if (result == Utility.PromptResponses.Positive) //Export current report
                 {
