@@ -122,6 +122,16 @@ namespace BeamAnalysisGlobal
 
             RunningIntents.Add(WebIntents.RequestFreeTrial);
 
+            Task<int> RequestFreeTrialAsync = new Task<int>(new FreeTrialRequest { Parent = Parent, Status = Status }.Request); RequestFreeTrialAsync.Start(); return await RequestFreeTrialAsync;
+            #endregion
+        }
+        private static async Task<int> GetFreeTrialStatus(Activity Parent, ProgressDialog Status)
+        {
+            #region Operation Method
+            if (RunningIntents.Contains(WebIntents.RequestFreeTrial)) { Utility.CloseProgressDialog(Parent, Status); return -1; }
+
+            RunningIntents.Add(WebIntents.RequestFreeTrial);
+
             Task<int> RegisterFreeTrialAsync = new Task<int>(() => 
             {
                 int Result = 99;

@@ -219,7 +219,7 @@ namespace BeamAnalysisGlobal
 								// which awaits the server and returns the granted number of days.
 								int ELIGIBLE_PERIOD_DAYS = await GetFreeTrial (Parent, Utility.ShowProgressDialog (Parent, "Connecting...Please, wait"));
 
-								if (ELIGIBLE_PERIOD_DAYS == 1) {
+								if (ELIGIBLE_PERIOD_DAYS > 0) {
 									AdvertDialog.Dismiss ();
 									// The day/days choice keeps the message grammatical for any
 									// count of days, for example 1 gives "1 day".

@@ -214,7 +214,7 @@ namespace BeamAnalysisGlobal
             if (FragmentView != null && IsSessionValid())
             {
                 //Set callback blocking
-                Database.Project.ActiveEdits[EditBeamName].LoadcaseTabBlockFlag = 3;
+                Database.Project.ActiveEdits[EditBeamName].LoadcaseTabBlockFlag = 4;
 
                 //Refresh active tab references incase of orientation change
                 Database.Project.ActiveEdits[EditBeamName].SelectedEditTab = this;

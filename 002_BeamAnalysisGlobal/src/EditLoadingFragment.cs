@@ -385,6 +385,7 @@ namespace BeamAnalysisGlobal
                 else 
                 {
                     ErrorCheckList = new List<string>(){ "None" };
+                    Database.Project.ActiveEdits[EditBeamName].LoadTabBlockFlag = 4;
                     RegisterField(SelectTypeField, ErrorCheckList, 0);
                     // Passing true clears each text field's text, hint and validator.
                     // RefreshFieldValue skips the position fields with a null tag, while other

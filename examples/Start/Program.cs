@@ -2,7 +2,8 @@
 // folder, System.Environment's MyDocuments) and an EXTERNAL_STORAGE folder, both under the folder named on the command
 // line (default: ./device), launches the activity marked MainLauncher through the Android stand-in, runs the UI looper
 // and prints what is shown as it changes: the activity, dialogs and popups with their texts, and toasts.
-// A line typed in is what a person does on the screen: "tap TEXT" taps the view showing TEXT in the top window,
+// A line typed in is what a person does on the screen: "tap TEXT" taps the view showing TEXT in the top window
+// (the click goes to the nearest view that takes it, the view itself or a container around it),
 // "type N TEXT" types TEXT into the Nth text field of the top window, "back" presses Back, "quit" ends.
 using System;
 using System.Collections.Concurrent;
@@ -90,7 +91,8 @@ namespace Start
             switch (words[0])
             {
                 case "tap":
-                    Visible(top).OfType<TextView>().FirstOrDefault(v => string.Equals(v.Text?.Trim(), command.Substring(4).Trim(), StringComparison.OrdinalIgnoreCase))?.PerformClick();
+                    View tapped = Visible(top).OfType<TextView>().FirstOrDefault(v => string.Equals(v.Text?.Trim(), command.Substring(4).Trim(), StringComparison.OrdinalIgnoreCase));
+                    while (tapped != null && !tapped.PerformClick()) tapped = tapped.Parent as View;
                     return true;
                 case "type" when words.Length == 3 && int.TryParse(words[1], out int field):
                     EditText edit = Visible(top).OfType<EditText>().ElementAtOrDefault(field - 1);

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using Android.App;
+using Android.Views;
+using Android.Widget;
 using BeamAnalysisGlobal;
 
 namespace BeamAnalysis.Tests
@@ -28,6 +31,7 @@ namespace BeamAnalysis.Tests
             Database.Storage = new string[5];
             Database.HasPromptedForDemo = false;
             Database.ChangesMade = false;
+            Database.AllTips.Clear();
         }
 
         /// <summary>Starts the app on a new device and registers it, ending on the home screen.</summary>
@@ -47,6 +51,31 @@ namespace BeamAnalysis.Tests
         public static bool WaitFor(string Text, int Seconds = 20)
         {
             return Host.RunUntil(() => Shown.Contains(Text), TimeSpan.FromSeconds(Seconds));
+        }
+
+        /// <summary>Chooses an item of the home screen's options menu (the toolbar's MenuButton_Extra).</summary>
+        public static void ChooseOption(int ItemId)
+        {
+            Host.OptionsMenu.PerformIdentifierAction(Resource.Id.MenuButton_Extra, MenuPerformFlags.None);
+            Host.PopupMenus.Last().Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
+            Host.RunUntilIdle();
+        }
+
+        /// <summary>Taps the list row whose first line is Text, in the top dialog, as a finger on the row does.</summary>
+        public static void TapRow(string Text)
+        {
+            View Row = Views(Host.Dialogs.Last(d => d.IsShowing).Window.DecorView).OfType<TextView>()
+                .First(v => v.Text != null && v.Text.Split('\n')[0].Trim() == Text);
+            while (Row != null && !Row.PerformClick()) Row = Row.Parent as View;
+            Host.RunUntilIdle();
+        }
+
+        private static System.Collections.Generic.IEnumerable<View> Views(View Root)
+        {
+            yield return Root;
+            if (Root is ViewGroup Group)
+                for (int i = 0; i < Group.ChildCount; i++)
+                    foreach (View Child in Views(Group.GetChildAt(i))) yield return Child;
         }
 
         public static void Do(params string[] Commands)

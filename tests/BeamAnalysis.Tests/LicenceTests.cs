@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using Android.App;
+using Android.Support.Design.Widget;
+using Android.Views;
+using BeamAnalysisGlobal;
+using Xunit;
+
+namespace BeamAnalysis.Tests
+{
+    /// <summary>
+    /// The licence paths, all refused here: the purchase, the free trial and the server; and what stays local:
+    /// the event logs and the (empty) ad banner.
+    /// </summary>
+    public class LicenceTests
+    {
+        /// <summary>Makes three-span continuous beams the default (tips off) and starts a new project, then
+        /// analyses it: the unlock advert shows.</summary>
+        private static void AnalyseAMultiSpanBeam()
+        {
+            AppDriver.StartRegistered();
+            AppDriver.Do("tap NO");
+            AppDriver.ChooseOption(Resource.Id.MenuButton_Settings);
+            AppDriver.TapRow("General");
+            AppDriver.TapRow("Show Tips");
+            AppDriver.TapRow("No");
+            AppDriver.Do("tap GO BACK");
+            AppDriver.TapRow("Default Beam");
+            AppDriver.TapRow("Beam Type");
+            AppDriver.TapRow("Continuous");
+            AppDriver.TapRow("Number of Spans");
+            AppDriver.TapRow("3");
+            AppDriver.Do("tap APPLY");
+            Drawer(Resource.Id.MenuButton_NewProject);
+            Assert.Equal(3, Database.Project.CurrentBeam.BeamSegments.Count);
+            Drawer(Resource.Id.MenuButton_ForceCalc);
+            Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
+        }
+
+        private static void Drawer(int ItemId)
+        {
+            Host.CurrentActivity.FindViewById<NavigationView>(Resource.Id.NavigationViewMenu).Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
+            Host.RunUntilIdle();
+        }
+
+        [Fact]
+        public void PurchaseIsRefusedAndNothingUnlocks()
+        {
+            AnalyseAMultiSpanBeam();
+            AppDriver.Do("tap GET IT NOW");
+            Assert.True(AppDriver.WaitFor("Your purchase could not be completed."), AppDriver.Shown);
+            AppDriver.Do("tap OK");
+            Assert.True(Host.RunUntil(() => !AppDriver.Shown.Contains("Get Full Version!"), TimeSpan.FromSeconds(5)));
+
+            AppDriver.ChooseOption(Resource.Id.CalculatorMenu_TryPro);
+            Assert.True(AppDriver.WaitFor("-- dialog: Buy and Unlock App!"), AppDriver.Shown);
+            AppDriver.Do("tap OK");
+            Assert.False(Database.Settings.IsUnlocked);
+            Assert.Equal(1, Database.PrepareDisplay());
+
+            Drawer(Resource.Id.MenuButton_ForceCalc);
+            Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
+            Assert.False(Database.Project.CurrentBeam.HasPerformedAnalysis);
+        }
+
+        [Fact]
+        public void FreeTrialRequestIsRefusedWithItsMessage()
+        {
+            AnalyseAMultiSpanBeam();
+            AppDriver.Do("tap GET FREE TRIAL");
+            Assert.True(AppDriver.WaitFor("toast: Error! Could Not Connect."), AppDriver.Shown);
+            Assert.Contains("-- dialog: Get Full Version!", AppDriver.Shown);
+            Assert.Equal("0", Database.GetToken(0));
+            Assert.False(Database.Settings.IsUnlocked);
+            Assert.False(Database.Settings.UserRegistrationUploaded);
+            Assert.False(Database.Settings.FirstPingUploaded);
+        }
+
+        [Fact]
+        public void EventLogIsWrittenAfterAMinute()
+        {
+            AppDriver.StartRegistered();
+            AppDriver.Do("tap NO");
+            AppDriver.ChooseOption(Resource.Id.MenuButton_FAQ);
+            string LogPath = Path.Combine(AppDriver.Device, "home", "Documents", "SBLDB1.log");
+            Assert.True(Host.RunUntil(() => File.Exists(LogPath), TimeSpan.FromSeconds(75)));
+
+            string[] Today = File.ReadAllText(LogPath).Split('>');
+            Assert.Equal(DateTime.Now.Day + "_" + DateTime.Now.Month + "_" + DateTime.Now.Year, Today[0]);
+            string[] Values = Today[1].Split('@');
+            Assert.Equal("1", Values[(int)Database.EventLogger.LogValues.Sessions]);
+            Assert.Equal("1", Values[(int)Database.EventLogger.LogValues.FAQCount]);
+            Assert.True(double.Parse(Values[(int)Database.EventLogger.LogValues.TotalSessionDurationSeconds]) >= 60);
+        }
+
+        [Fact]
+        public void AdBannerIsAskedForAndShowsNothing()
+        {
+            AppDriver.StartRegistered();
+            Assert.NotNull(Database.AdViewer.LoadedRequest);
+            Assert.Equal(ViewStates.Visible, Database.AdPanel.Visibility);
+            Assert.Equal(0, Database.AdViewer.ChildCount);
+        }
+    }
+}
