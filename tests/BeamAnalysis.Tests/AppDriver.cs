@@ -32,6 +32,10 @@ namespace BeamAnalysis.Tests
             Database.HasPromptedForDemo = false;
             Database.ChangesMade = false;
             Database.AllTips.Clear();
+            Database.TipDisplayList.Clear();
+            Database.TipViewList.Clear();
+            Database.TipViewIndex = 0;
+            Database.IsShowingTip = false;
         }
 
         /// <summary>Starts the app on a new device and registers it, ending on the home screen.</summary>
