@@ -40,7 +40,6 @@ namespace BeamAnalysisGlobal
         internal static string GetSource(int Index = 0)
         {
             string Folder = Utility.Storage(DataDirectory);
-            Directory.CreateDirectory(Folder);
 
             if (Index < 1 || Index > 3)
             {

@@ -41,12 +41,6 @@ namespace BeamAnalysis.Tests
             Host.RunFor(TimeSpan.FromSeconds(1));
         }
 
-        private static void ChooseInDrawer(int ItemId)
-        {
-            Host.CurrentActivity.FindViewById<Android.Support.Design.Widget.NavigationView>(Resource.Id.NavigationViewMenu).Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
-            Host.RunFor(TimeSpan.FromSeconds(1));
-        }
-
         internal static void TapActionButton(int Id)
         {
             Host.CurrentActivity.FindViewById<View>(Id).PerformClick();
@@ -70,11 +64,7 @@ namespace BeamAnalysis.Tests
         /// <summary>Taps the middle of the drawing's first region of that kind (span, BMD ...), then the popup's item.</summary>
         private static void TapDrawing(Utility.HotRegions Type, int PopupItem)
         {
-            var Spots = (List<Utility.HotRectF>)typeof(CustomBeamView).GetField("HotSpots", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(View);
-            RectF Spot = Spots.First(s => s.Type == Type).Bounds;
-            View.ToScreenCoordinates(Spot.CenterX(), Spot.CenterY(), out float X, out float Y);
-            Host.Tap(View, X, Y);
-            Host.RunFor(TimeSpan.FromMilliseconds(500));
+            AppDriver.TapDrawing(AppDriver.HotSpots.First(s => s.Type == Type));
             Host.PopupWindows.Last(w => w.IsShowing).ContentView.FindViewById<View>(PopupItem).PerformClick();
             Host.RunUntilIdle();
         }
@@ -114,7 +104,7 @@ namespace BeamAnalysis.Tests
             OpenAnalysedExample();
             Assert.Contains("B.M.D", Drawn(View));
 
-            ChooseInDrawer(Resource.Id.MenuButton_ClearResults);
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_ClearResults);
             Assert.DoesNotContain(Database.Project.Beams, b => b.HasPerformedAnalysis);
             Assert.Contains("Analysis Cleared!", Host.Toasts);
             Assert.DoesNotContain("B.M.D", Drawn(View));
@@ -176,7 +166,7 @@ namespace BeamAnalysis.Tests
         {
             OpenAnalysedExample();
 
-            ChooseInDrawer(Resource.Id.MenuButton_MatrixOutput);
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_MatrixOutput);
             Activity Viewer = Host.CurrentActivity;
             Assert.IsType<ViewerScreen>(Viewer);
             Assert.Equal(0, Viewer.Intent.GetIntExtra("ViewMode", -1));
@@ -188,7 +178,7 @@ namespace BeamAnalysis.Tests
             Host.PressBack();
             Host.RunFor(TimeSpan.FromSeconds(1));
 
-            ChooseInDrawer(Resource.Id.MenuButton_HTMLOutput);
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_HTMLOutput);
             Assert.Equal(1, Host.CurrentActivity.Intent.GetIntExtra("ViewMode", -1));
             Assert.Contains("Vertical, V₁ = 29.12", AppDriver.Shown);
             Assert.Contains("Value = 48.90", AppDriver.Shown);

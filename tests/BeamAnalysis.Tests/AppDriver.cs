@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
+using System.Reflection;
 using Android.App;
+using Android.Support.Design.Widget;
 using Android.Views;
 using Android.Widget;
 using BeamAnalysisGlobal;
@@ -65,6 +68,26 @@ namespace BeamAnalysis.Tests
             Host.RunUntilIdle();
         }
 
+        /// <summary>Chooses an item of the navigation drawer.</summary>
+        public static void ChooseInDrawer(int ItemId)
+        {
+            Host.CurrentActivity.FindViewById<NavigationView>(Resource.Id.NavigationViewMenu).Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
+            Host.RunUntilIdle();
+        }
+
+        /// <summary>The regions the current beam's drawing shows (its hot spots: spans, supports, loads, diagrams).</summary>
+        public static List<Utility.HotRectF> HotSpots =>
+            (List<Utility.HotRectF>)typeof(CustomBeamView).GetField("HotSpots", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Database.Project.CurrentBeamFragment.FragmentView);
+
+        /// <summary>Taps the middle of a drawn region, as a finger does, and waits for its popup.</summary>
+        public static void TapDrawing(Utility.HotRectF Spot)
+        {
+            CustomBeamView View = Database.Project.CurrentBeamFragment.FragmentView;
+            View.ToScreenCoordinates(Spot.Bounds.CenterX(), Spot.Bounds.CenterY(), out float X, out float Y);
+            Host.Tap(View, X, Y);
+            Host.RunFor(TimeSpan.FromMilliseconds(500));
+        }
+
         /// <summary>Taps the list row whose first line is Text, in the top dialog, as a finger on the row does.</summary>
         public static void TapRow(string Text)
         {
@@ -74,7 +97,7 @@ namespace BeamAnalysis.Tests
             Host.RunUntilIdle();
         }
 
-        private static System.Collections.Generic.IEnumerable<View> Views(View Root)
+        private static IEnumerable<View> Views(View Root)
         {
             yield return Root;
             if (Root is ViewGroup Group)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Widget;
 using BeamAnalysisGlobal;
@@ -153,18 +152,13 @@ namespace BeamAnalysis.Tests
         private static List<Utility.HotRectF> Drawn(Regions Kind)
         {
             Host.RunFor(TimeSpan.FromMilliseconds(100));
-            object Spots = typeof(CustomBeamView).GetField("HotSpots", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Database.Project.CurrentBeamFragment.FragmentView);
-            return ((List<Utility.HotRectF>)Spots).Where(s => s.Type == Kind).ToList();
+            return AppDriver.HotSpots.Where(s => s.Type == Kind).ToList();
         }
 
         /// <summary>Taps the drawn item whose tag ends with TagEnd, waits for its popup, then does the commands.</summary>
         private static void Popup(Regions Kind, string TagEnd, params string[] Commands)
         {
-            CustomBeamView View = Database.Project.CurrentBeamFragment.FragmentView;
-            Android.Graphics.RectF Bounds = Drawn(Kind).First(s => s.Tag.EndsWith(TagEnd)).Bounds;
-            View.ToScreenCoordinates(Bounds.CenterX(), Bounds.CenterY(), out float X, out float Y);
-            Host.Tap(View, X, Y);
-            Host.RunFor(TimeSpan.FromMilliseconds(400));
+            AppDriver.TapDrawing(Drawn(Kind).First(s => s.Tag.EndsWith(TagEnd)));
             AppDriver.Do(Commands);
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Android.App;
-using Android.Support.Design.Widget;
 using Android.Views;
 using BeamAnalysisGlobal;
 using Xunit;
@@ -31,16 +30,10 @@ namespace BeamAnalysis.Tests
             AppDriver.TapRow("Number of Spans");
             AppDriver.TapRow("3");
             AppDriver.Do("tap APPLY");
-            Drawer(Resource.Id.MenuButton_NewProject);
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_NewProject);
             Assert.Equal(3, Database.Project.CurrentBeam.BeamSegments.Count);
-            Drawer(Resource.Id.MenuButton_ForceCalc);
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_ForceCalc);
             Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
-        }
-
-        private static void Drawer(int ItemId)
-        {
-            Host.CurrentActivity.FindViewById<NavigationView>(Resource.Id.NavigationViewMenu).Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
-            Host.RunUntilIdle();
         }
 
         [Fact]
@@ -58,7 +51,7 @@ namespace BeamAnalysis.Tests
             Assert.False(Database.Settings.IsUnlocked);
             Assert.Equal(1, Database.PrepareDisplay());
 
-            Drawer(Resource.Id.MenuButton_ForceCalc);
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_ForceCalc);
             Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
             Assert.False(Database.Project.CurrentBeam.HasPerformedAnalysis);
         }

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using Android.App;
-using Android.Support.Design.Widget;
 using Android.Views;
 using BeamAnalysisGlobal;
 using Xunit;
@@ -28,8 +27,7 @@ namespace BeamAnalysis.Tests
         private static void Choose(int Item, string File = null)
         {
             Host.FileChooserAnswer = File;
-            Host.CurrentActivity.FindViewById<NavigationView>(Resource.Id.NavigationViewMenu).Menu.PerformIdentifierAction(Item, MenuPerformFlags.None);
-            Host.RunUntilIdle();
+            AppDriver.ChooseInDrawer(Item);
         }
 
         private static void Click(int Id) => Host.CurrentActivity.FindViewById<View>(Id).PerformClick();
