@@ -25,32 +25,36 @@ namespace BeamAnalysis.Tests
         {
             AppDriver.StartRegistered();
             AppDriver.Do("tap YES");
-            Assert.True(AppDriver.WaitFor("Opened!"), AppDriver.Shown);
+            AppDriver.WaitForToast("Example Project.xml Opened!");
         }
 
         internal static void OpenAnalysedExample()
         {
             OpenExample();
             TapActionButton(Resource.Id.LayoutActionButton_Analysis);
+            WaitForDiagrams();
         }
+
+        /// <summary>Waits for the end of an analysis that the app shows: the diagrams drawn on the beam.</summary>
+        internal static void WaitForDiagrams() => AppDriver.WaitUntil(() => Drawn(View).Contains("B.M.D"));
 
         internal static void Choose(int MenuId, int ItemId)
         {
             Database.Home.ShowPopupMenu(null, MenuId);
             Host.PopupMenus.Last().Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
-            Host.RunFor(TimeSpan.FromSeconds(1));
+            Host.RunUntilIdle();
         }
 
         internal static void TapActionButton(int Id)
         {
             Host.CurrentActivity.FindViewById<View>(Id).PerformClick();
-            Host.RunFor(TimeSpan.FromSeconds(1));
+            Host.RunUntilIdle();
         }
 
         internal static void TapDialogButton(DialogButtonType Button)
         {
             ((AlertDialog)Host.Dialogs.Last(d => d.IsShowing)).GetButton((int)Button).PerformClick();
-            Host.RunFor(TimeSpan.FromSeconds(3));
+            Host.RunUntilIdle();
         }
 
         /// <summary>The texts a view has drawn (its recorded drawing list).</summary>
@@ -74,6 +78,7 @@ namespace BeamAnalysis.Tests
         {
             OpenExample();
             Choose(Resource.Menu.CalculatorMenu, Resource.Id.CalculatorMenu_ForceCalc);
+            WaitForDiagrams();
 
             Assert.True(Database.Project.CurrentBeam.HasPerformedAnalysis);
             List<string> Texts = Drawn(View);
@@ -87,14 +92,14 @@ namespace BeamAnalysis.Tests
             OpenExample();
             TapDrawing(Utility.HotRegions.Span, Resource.Id.Dialog_DispMenu_02_03); // Auto-Generate Loadcases: off, no loading
             TapActionButton(Resource.Id.LayoutActionButton_Analysis);
-            Assert.Contains("-- dialog: Invalid Analysis Conditions!", AppDriver.Shown);
+            Assert.True(AppDriver.WaitFor("-- dialog: Invalid Analysis Conditions!"), AppDriver.Shown);
             Host.PressBack();
 
             TapDrawing(Utility.HotRegions.Span, Resource.Id.Dialog_DispMenu_02_03); // back on
             TapDrawing(Utility.HotRegions.Span, Resource.Id.Dialog_DispMenu_02_00); // Add Span
             Assert.Equal(2, Database.Project.CurrentBeam.BeamSegments.Count);
             TapActionButton(Resource.Id.LayoutActionButton_Analysis);
-            Assert.Contains("-- dialog: Get Full Version!", AppDriver.Shown);
+            Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
             Assert.False(Database.Project.CurrentBeam.HasPerformedAnalysis);
         }
 
@@ -176,7 +181,7 @@ namespace BeamAnalysis.Tests
                 .Select(t => decimal.TryParse(t, out decimal v) ? v : (decimal?)null).ToList();
             Assert.Equal(new decimal?[] { 15360, 19200, -15360, 19200, 0, 0, 19200, 32000 }, Cells.Take(8));
             Host.PressBack();
-            Host.RunFor(TimeSpan.FromSeconds(1));
+            AppDriver.WaitUntil(() => Host.CurrentActivity is HomeScreen);
 
             AppDriver.ChooseInDrawer(Resource.Id.MenuButton_HTMLOutput);
             Assert.Equal(1, Host.CurrentActivity.Intent.GetIntExtra("ViewMode", -1));

@@ -28,17 +28,16 @@ namespace BeamAnalysis.Tests
             global::Start.Program.Launch(Device);
         }
 
-        /// <summary>Gives the app's static Database what a new process starts with, where a start reads it.</summary>
+        /// <summary>The app's static Database as this process started with it, before any start.</summary>
+        private static readonly (FieldInfo Field, object Value)[] FirstState = typeof(Database).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            .Where(f => !f.IsInitOnly && !f.IsLiteral).Select(f => (f, Copy(f.GetValue(null)))).ToArray();
+
+        private static object Copy(object Value) => Value is Array Items ? Items.Clone() : Value is System.Collections.IList ? Activator.CreateInstance(Value.GetType(), Value) : Value;
+
+        /// <summary>Gives the app's static Database what a new process starts with (tips state, last-tip time, folders, flags ...).</summary>
         private static void NewProcess()
         {
-            Database.Storage = new string[5];
-            Database.HasPromptedForDemo = false;
-            Database.ChangesMade = false;
-            Database.AllTips.Clear();
-            Database.TipDisplayList.Clear();
-            Database.TipViewList.Clear();
-            Database.TipViewIndex = 0;
-            Database.IsShowingTip = false;
+            foreach ((FieldInfo Field, object Value) in FirstState) Field.SetValue(null, Copy(Value));
         }
 
         /// <summary>Starts the app on a new device and registers it, ending on the home screen.</summary>
@@ -55,10 +54,19 @@ namespace BeamAnalysis.Tests
         /// <summary>What is shown, as the start prints it.</summary>
         public static string Shown => global::Start.Program.Describe();
 
-        public static bool WaitFor(string Text, int Seconds = 20)
+        public static bool WaitFor(string Text, int Seconds = 60)
         {
             return Host.RunUntil(() => Shown.Contains(Text), TimeSpan.FromSeconds(Seconds));
         }
+
+        /// <summary>Runs the app until Done holds (the end it shows: a toast, a dialog, a file), failing after a generous time.</summary>
+        public static void WaitUntil(Func<bool> Done, int Seconds = 60)
+        {
+            Xunit.Assert.True(Host.RunUntil(Done, TimeSpan.FromSeconds(Seconds)), Shown);
+        }
+
+        /// <summary>Waits for the toast, among those made after the first After toasts.</summary>
+        public static void WaitForToast(string Toast, int After = 0) => WaitUntil(() => Host.Toasts.Skip(After).Contains(Toast));
 
         /// <summary>Chooses an item of the home screen's options menu (the toolbar's MenuButton_Extra).</summary>
         public static void ChooseOption(int ItemId)
@@ -84,8 +92,9 @@ namespace BeamAnalysis.Tests
         {
             CustomBeamView View = Database.Project.CurrentBeamFragment.FragmentView;
             View.ToScreenCoordinates(Spot.Bounds.CenterX(), Spot.Bounds.CenterY(), out float X, out float Y);
+            int Before = Host.Overlays.Count;
             Host.Tap(View, X, Y);
-            Host.RunFor(TimeSpan.FromMilliseconds(500));
+            WaitUntil(() => Host.Overlays.Count > Before);
         }
 
         /// <summary>Taps the list row whose first line is Text, in the top dialog, as a finger on the row does.</summary>

@@ -38,7 +38,7 @@ namespace BeamAnalysis.Tests
             string Device = AppDriver.Device;
 
             AppDriver.Start(Device);
-            Assert.True(Host.RunUntil(() => Host.CurrentActivity is HomeScreen, System.TimeSpan.FromSeconds(20)));
+            AppDriver.WaitUntil(() => Host.CurrentActivity is HomeScreen);
             Assert.DoesNotContain("Terms of Use", AppDriver.Shown);
             Assert.DoesNotContain("Register Your App!", AppDriver.Shown);
             Assert.Equal("Ada", Database.Settings.UserName);
@@ -49,7 +49,7 @@ namespace BeamAnalysis.Tests
         {
             AppDriver.StartRegistered();
             AppDriver.Do("tap YES");
-            Assert.True(AppDriver.WaitFor("Example Project.xml Opened!"), AppDriver.Shown);
+            AppDriver.WaitForToast("Example Project.xml Opened!");
             Assert.Equal(2, Database.Project.Beams.Count);
             Assert.True(File.Exists(Database.ExampleProjectPath));
         }

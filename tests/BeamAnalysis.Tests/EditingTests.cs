@@ -133,8 +133,7 @@ namespace BeamAnalysis.Tests
             bool Loading = Tab.StartsWith("LOAD");
             Popup(Loading ? Regions.Load : Regions.Span, "|1", Loading ? "tap Edit Load" : "tap Edit Span 1", "tap " + Tab);
             Type(Field, Value);
-            Apply();
-            Assert.Contains(Message, Host.Toasts);
+            Apply(Message);
             Assert.Equal(Before, Beam.ToString());
         }
 
@@ -151,7 +150,7 @@ namespace BeamAnalysis.Tests
         /// <summary>The items of a kind that the beam drawing shows (its hot spots, tagged "beam|...|index").</summary>
         private static List<Utility.HotRectF> Drawn(Regions Kind)
         {
-            Host.RunFor(TimeSpan.FromMilliseconds(100));
+            Host.RunUntilIdle();
             return AppDriver.HotSpots.Where(s => s.Type == Kind).ToList();
         }
 
@@ -188,9 +187,10 @@ namespace BeamAnalysis.Tests
 
         private static void Apply(string Toast = null)
         {
+            int Before = Host.Toasts.Count;
             Database.EditTabApplyButton.PerformClick();
-            Host.RunFor(TimeSpan.FromMilliseconds(300));
-            if (Toast != null) Assert.Contains(Toast, Host.Toasts);
+            Host.RunUntilIdle();
+            if (Toast != null) AppDriver.WaitForToast(Toast, Before);
         }
     }
 }

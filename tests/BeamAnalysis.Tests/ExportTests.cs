@@ -50,14 +50,15 @@ namespace BeamAnalysis.Tests
             Assert.Empty(Files("Diagrams", "*.png"));
 
             Export(DialogButtonType.Positive); // Current
+            AppDriver.WaitUntil(() => Files("Diagrams", "*.png").Length == 1);
             string Current = Assert.Single(Files("Diagrams", "*.png"));
             Assert.EndsWith(" | Beam 1_Auto-Loadcase (Ultimate).png", Current);
             // The 1920-pixel-long screen at the export scale (2) is capped at 5000 pixels, keeping the screen's shape.
             Assert.Equal((5000, 5000 * 1080 / 1920), PngSize(Current));
 
             Export(DialogButtonType.Negative); // All
+            AppDriver.WaitForToast("2 Diagram(s) Exported!");
             Assert.Equal(3, Files("Diagrams", "*.png").Length);
-            Assert.Contains("2 Diagram(s) Exported!", Host.Toasts);
             Assert.Contains(Host.Intents, i => i.Action == Intent.ActionView && i.Type == "image/*");
         }
 
@@ -69,19 +70,20 @@ namespace BeamAnalysis.Tests
             Assert.True(AppDriver.WaitFor("-- dialog: Export Matrices"), AppDriver.Shown);
 
             TapDialogButton(DialogButtonType.Positive); // Current
+            AppDriver.WaitUntil(() => Files("Matrices", "*.png").Length == 1);
             string Current = Assert.Single(Files("Matrices", "*.png"));
             Assert.Contains("System Stiffness Matrix, K_Beam 1_Auto-Loadcase (Ultimate)", Current);
             Assert.Equal((2160, 2160), PngSize(Current));
 
             ExportFromViewer(DialogButtonType.Negative); // All, as images
+            AppDriver.WaitForToast("16 Matrices Exported!");
             Assert.Equal(17, Files("Matrices", "*.png").Length);
-            Assert.Contains("16 Matrices Exported!", Host.Toasts);
 
             ExportFromViewer(DialogButtonType.Neutral); // All (Text File)
+            AppDriver.WaitForToast("Matrices Exported!");
             string Text = File.ReadAllText(Assert.Single(Files("Matrices", "*.txt")));
             Assert.Contains("System Stiffness Matrix, K (6 x 6)", Text);
             Assert.Contains("15360.00\t19200.00\t-15360.00\t19200.00\t0.00\t0.00", Text);
-            Assert.Contains("Matrices Exported!", Host.Toasts);
         }
 
         [Fact]
@@ -92,13 +94,14 @@ namespace BeamAnalysis.Tests
             Assert.True(AppDriver.WaitFor("-- dialog: Export Report(s)"), AppDriver.Shown);
 
             TapDialogButton(DialogButtonType.Positive); // Current
+            AppDriver.WaitUntil(() => Files("Reports", "*.txt").Length == 1);
             string Report = File.ReadAllText(Assert.Single(Files("Reports", "*.txt")));
             Assert.Contains("LOADCASE:\tAuto-Loadcase (Ultimate)", Report);
             Assert.Contains("Vertical, V₁ = 29.12", Report);
 
             ExportFromViewer(DialogButtonType.Negative); // All
+            AppDriver.WaitForToast("2 Report(s) Exported!");
             Assert.Equal(3, Files("Reports", "*.txt").Length);
-            Assert.Contains("2 Report(s) Exported!", Host.Toasts);
 
             ExportFromViewer(DialogButtonType.Neutral); // Cancel
             Assert.Equal(3, Files("Reports", "*.txt").Length);

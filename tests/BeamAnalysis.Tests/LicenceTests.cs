@@ -43,7 +43,7 @@ namespace BeamAnalysis.Tests
             AppDriver.Do("tap GET IT NOW");
             Assert.True(AppDriver.WaitFor("Your purchase could not be completed."), AppDriver.Shown);
             AppDriver.Do("tap OK");
-            Assert.True(Host.RunUntil(() => !AppDriver.Shown.Contains("Get Full Version!"), TimeSpan.FromSeconds(5)));
+            AppDriver.WaitUntil(() => !AppDriver.Shown.Contains("Get Full Version!"));
 
             AppDriver.ChooseOption(Resource.Id.CalculatorMenu_TryPro);
             Assert.True(AppDriver.WaitFor("-- dialog: Buy and Unlock App!"), AppDriver.Shown);
@@ -61,7 +61,7 @@ namespace BeamAnalysis.Tests
         {
             AnalyseAMultiSpanBeam();
             AppDriver.Do("tap GET FREE TRIAL");
-            Assert.True(AppDriver.WaitFor("toast: Error! Could Not Connect."), AppDriver.Shown);
+            AppDriver.WaitForToast("Error! Could Not Connect.");
             Assert.Contains("-- dialog: Get Full Version!", AppDriver.Shown);
             Assert.Equal("0", Database.GetToken(0));
             Assert.False(Database.Settings.IsUnlocked);
@@ -76,7 +76,7 @@ namespace BeamAnalysis.Tests
             AppDriver.Do("tap NO");
             AppDriver.ChooseOption(Resource.Id.MenuButton_FAQ);
             string LogPath = Path.Combine(AppDriver.Device, "home", "Documents", "SBLDB1.log");
-            Assert.True(Host.RunUntil(() => File.Exists(LogPath), TimeSpan.FromSeconds(75)));
+            AppDriver.WaitUntil(() => File.Exists(LogPath), 180);
 
             string[] Today = File.ReadAllText(LogPath).Split('>');
             Assert.Equal(DateTime.Now.Day + "_" + DateTime.Now.Month + "_" + DateTime.Now.Year, Today[0]);

@@ -20,7 +20,7 @@ namespace BeamAnalysis.Tests
             AppDriver.StartRegistered();
             Database.Settings.ShowTips = false;
             AppDriver.Do("tap YES");
-            Assert.True(AppDriver.WaitFor("Example Project.xml Opened!"), AppDriver.Shown);
+            AppDriver.WaitForToast("Example Project.xml Opened!");
         }
 
         /// <summary>Chooses an item of the navigation drawer; the file chooser, if asked, answers with File.</summary>
@@ -62,12 +62,12 @@ namespace BeamAnalysis.Tests
         {
             StartWithExample();
             Choose(Resource.Id.MenuButton_ForceCalc);
-            Assert.True(Host.RunUntil(() => !Database.IsAnalyzing, System.TimeSpan.FromSeconds(20)));
+            AppDriver.WaitForToast("2 No. Beam Analysis Successful!");
             Assert.True(Database.Project.Beams[0].BeamLoadcases.ContainsAnalyzedLoadcase());
             string[] Beams = Database.Project.Beams.Select(b => b.ToString()).ToArray();
 
             Choose(Resource.Id.MenuButton_SaveProject, "Beams.xml");
-            Assert.Contains("Beams.xml Saved!", Host.Toasts);
+            AppDriver.WaitForToast("Beams.xml Saved!");
             string Text = Utility.UnDistortText(Utility.OpenDataFile(Path.Combine(Storage, "Beams.xml")));
             Assert.All(Beams, b => Assert.Contains(b, Text));
 
@@ -75,7 +75,7 @@ namespace BeamAnalysis.Tests
             Assert.Single(Database.Project.Beams);
 
             Choose(Resource.Id.MenuButton_OpenProject, "Beams.xml");
-            Assert.Contains("Beams.xml Opened!", Host.Toasts);
+            AppDriver.WaitForToast("Beams.xml Opened!");
             Assert.Equal(Beams, Database.Project.Beams.Select(b => b.ToString()));
             Assert.True(Database.Project.Beams[0].BeamLoadcases.ContainsAnalyzedLoadcase());
             Assert.Contains("2 Beams | ", AppDriver.Shown);
@@ -89,7 +89,7 @@ namespace BeamAnalysis.Tests
 
             Choose(Resource.Id.MenuButton_OpenProject, "Notes.txt");
 
-            Assert.Contains("-- dialog: Open Error!", AppDriver.Shown);
+            Assert.True(AppDriver.WaitFor("-- dialog: Open Error!"), AppDriver.Shown);
             Assert.Contains("An error occurred while attempting to open the selected project file.", AppDriver.Shown);
             Assert.Equal("Example Project.xml", Database.Project.Title);
             Assert.Equal(2, Database.Project.Beams.Count);
