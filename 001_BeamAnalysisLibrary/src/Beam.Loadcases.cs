@@ -448,8 +448,8 @@ namespace BeamAnalysisLibrary
                     }
 
                 /// <summary>
-                /// Loads are compared by the smaller of UVLStartValue and UVLEndValue, and ties
-                /// keep the earlier loadcase's load.
+                /// A UDL is compared by its value and a UVL by the larger of UVLStartValue and
+                /// UVLEndValue, and ties keep the earlier loadcase's load.
                 /// </summary>
                 public Load MaxDistributedLoad() 
                     {
@@ -467,13 +467,13 @@ namespace BeamAnalysisLibrary
                             if (Found == false) 
                                 {
                                 Item = TempItem;
-                                Val = Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue);
+                                Val = TempItem.Type == Load.Types.UVL ? Math.Max(TempItem.UVLStartValue, TempItem.UVLEndValue) : TempItem.Value;
                                 Found = true;
                                 }
-                            else if (Found == true && Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue) > Val) 
+                            else if (Found == true && (TempItem.Type == Load.Types.UVL ? Math.Max(TempItem.UVLStartValue, TempItem.UVLEndValue) : TempItem.Value) > Val) 
                                 {
                                 Item = TempItem;
-                                Val = Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue);
+                                Val = TempItem.Type == Load.Types.UVL ? Math.Max(TempItem.UVLStartValue, TempItem.UVLEndValue) : TempItem.Value;
                                 }
                             }
                         }

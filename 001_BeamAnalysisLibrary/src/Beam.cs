@@ -986,9 +986,9 @@ namespace BeamAnalysisLibrary
             // The task is created unstarted and started explicitly before it is awaited.
             Task<bool> Result = new Task<bool>(delegate ()
             {
-                // This solver is local to the task, so ClearAnalysis does not reach it. The result
+                // The solver is kept in a field so that ClearAnalysis can cancel it. The result
                 // flag is written from the task's thread.
-                AnalysisSolver AsyncSolver = new AnalysisSolver(Token, this);
+                AnalysisSolver AsyncSolver = Solver = new AnalysisSolver(Token, this);
                 _PerformedAnalysis = AsyncSolver.Start(OnProgressChanged, false, -1);
                 return _PerformedAnalysis;
 

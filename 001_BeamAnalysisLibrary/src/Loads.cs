@@ -405,9 +405,8 @@ namespace BeamAnalysisLibrary
 
 
 
-                    // This test does not check SpanIndex, so short distributed loads on any span
-                    // count. More than 2 loads shorter than 0.5 gives true.
-                    if (L.IsDistributedLoad && L.Orientation.Span < 0.5M)
+                    // More than 2 loads on the span shorter than 0.5 gives true.
+                    if (L.OnSpan.Index == SpanIndex && L.IsDistributedLoad && L.Orientation.Span < 0.5M)
                     {
                         NumberOfDistributedLoadsInSpan++;
 

@@ -1591,6 +1591,7 @@ namespace BeamAnalysisGlobal
             float DistortionFactor = Database.Settings.DRAWING_DEFLECTION_SCALE;
             float DataPointSpacing = USE_PLOT_SPACING;
             float CriticalDeflection = (float)Beam.BeamLoadcases.CriticalDeflectionValue();
+            if (CriticalDeflection == 0) { CriticalDeflection = 1; }
             List<int> IndeterminatSegments= new List<int>();
 
             foreach (BeamAnalysisLibrary.Beam.Loadcase LoadCase in Beam.BeamLoadcases)
@@ -1868,9 +1869,9 @@ namespace BeamAnalysisGlobal
             }
 
             BeamAnalysisLibrary.Analysis.KeyAnalysisValues CriticalValues = Beam.BeamLoadcases.CriticalAnalysisValues();
-            // If every loadcase has zero moment, this divisor is 0 and the plotted points become
-            // non-finite.
+            // If every loadcase has zero moment, the divisor is 1 so that the plotted points stay finite.
             CriticalMoment = Math.Abs((float)CriticalValues.CriticalMoment(false).Value);
+            if (CriticalMoment == 0) { CriticalMoment = 1; }
 
             //START PLOT
             foreach (BeamAnalysisLibrary.Beam.Loadcase LoadCase in Beam.BeamLoadcases)
@@ -2190,12 +2191,13 @@ namespace BeamAnalysisGlobal
             }
 
             CriticalShear = Math.Abs((float)Beam.BeamLoadcases.CriticalAnalysisValues().CriticalShear(false).Value);
-            // With no shear anywhere, the critical moment is used as the divisor instead, so the
-            // plot stays finite.
+            // With no shear anywhere, the critical moment is used as the divisor instead (1 if that
+            // is zero too), so the plot stays finite.
             if (CriticalShear == 0)
             {
                 CriticalShear = Math.Abs((float)Beam.BeamLoadcases.CriticalAnalysisValues().CriticalMoment(false).Value);
             }
+            if (CriticalShear == 0) { CriticalShear = 1; }
 
             float AdjustY = USE_SUPPORT_SIZE / 3 * (Database.Settings.DRAWING_INVERT_AXIS ? -0.25f : 1);
             float LabelShear = 0;

@@ -130,6 +130,7 @@ namespace BeamAnalysisGlobal
                 bool AdShown = false;
                 foreach (Beam EachBeam in AnalysisBeams)
                 {
+                    if (AnalysisCancelled) { break; }
                     AnalysisIndex += 1;
                     // The index is looked up by name, which assumes beam names are unique within
                     // the project.
@@ -147,14 +148,13 @@ namespace BeamAnalysisGlobal
                     else if (EachBeam.BeamSegments.Count > 1 && !Settings.IsUnlocked && !AdShown)
                     {
                         AdShown = true;
+                        FailedNames.Add(EachBeam.Name);
                         if (int.Parse(GetToken(0)) != 1)
                         {
                             ShowUnlockAdvert(Home);
                         }
                         else if (int.Parse(GetToken(0)) == 1 && string.IsNullOrEmpty(Storage[3]))
                         {
-                            // This beam is skipped without being added to FailedNames, so the
-                            // success toast can still count it among AnalysisBeams.
                             Utility.ShowAlert(Home, "Cannot Verify Free Trial!", "Your free app trial could not be verified. This may be due to poor internet connection or network problems. Please, check your internet connection" + Utility.PARAGRAPH + "Structural analysis is temporarily limited to single-span beams only until your free trial can be verified.");
                         }
                     }
@@ -388,7 +388,7 @@ namespace BeamAnalysisGlobal
                     if (PositionView.Text.ToString() == "") { PositionView.Text = Converter.Format(Units.Quantities.m, 0); }
                     else { PositionView.Text = (Position = Utility.RangeConform(Converter.Unconvert(PositionView.Text), 0M, BeamLength)).ToString(); }
                     UpdateValues.Invoke(o, e);
-                    ((InputMethodManager)Home.GetSystemService(Context.InputMethodService)).HideSoftInputFromWindow(((Activity)Home).CurrentFocus.WindowToken, 0);
+                    ((InputMethodManager)Home.GetSystemService(Context.InputMethodService)).HideSoftInputFromWindow(PositionView.WindowToken, 0);
                 };
                 PositionView.AfterTextChanged += (o, e) =>
                 {

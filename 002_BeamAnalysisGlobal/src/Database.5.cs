@@ -130,9 +130,7 @@ namespace BeamAnalysisGlobal
 						Settings.UserName = UN;
 						Settings.UserLocation = UL;
 						Settings.UserEmailAddress = UE;
-						// The vendor field in the form is not read here. The stored vendor ID is
-						// always this fixed value.
-						Settings.UserVendorID = "GOOGLE_PLAY_STORE";
+						Settings.UserVendorID = (UserVendorID.Text.Trim () == "") ? "GOOGLE_PLAY_STORE" : UserVendorID.Text.Trim ();
 						Settings.UserRegistrationDate = DateTime.Now.ToString ();
 						// The settings are saved before the upload and the callback, so the
 						// registration persists even if the upload does not complete.

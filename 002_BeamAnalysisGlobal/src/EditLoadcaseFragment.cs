@@ -588,7 +588,7 @@ namespace BeamAnalysisGlobal
                 Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex = NewSelectedLoadcaseIndex;
                 // Load index 1 selects the first load when the loadcase has loads. 0 means there
                 // is none.
-                Database.Project.ActiveEdits[EditBeamName].SelectedLoadIndex = Database.Project.ActiveEdits[EditBeamName].EditParameters.BeamLoadcases[Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex].Loading.Count > 0 ? 1 : 0;
+                Database.Project.ActiveEdits[EditBeamName].SelectedLoadIndex = NewSelectedLoadcaseIndex > 0 && Database.Project.ActiveEdits[EditBeamName].EditParameters.BeamLoadcases[Database.Project.ActiveEdits[EditBeamName].SelectedLoadcaseIndex].Loading.Count > 0 ? 1 : 0;
 
                 //Refresh UI
                 RefreshDisplay();

@@ -57,9 +57,9 @@ namespace BeamAnalysisGlobal
 
                 // Get log data from previous sessions. Write to a different log during current session.
                 FlushAndLoad(out LogData1, out LogData2);
-                // The file holding more data gets the current session's writes; on equal lengths,
-                // log 1 is chosen.
-                WriteToLog1 = (LogData1.Length < LogData2.Length) ? false : true;
+                // The file written last gets the current session's writes; on equal times, log 1
+                // is chosen.
+                WriteToLog1 = (System.IO.File.GetLastWriteTime(LogPath1) < System.IO.File.GetLastWriteTime(LogPath2)) ? false : true;
 
                 // Error logs
                 HasErrorLogs = !string.IsNullOrEmpty(Utility.OpenDataFile(ErrorLogPath));

@@ -101,6 +101,24 @@ namespace BeamAnalysis.Tests
             TapActionButton(Resource.Id.LayoutActionButton_Analysis);
             Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
             Assert.False(Database.Project.CurrentBeam.HasPerformedAnalysis);
+
+            AppDriver.ChooseInDrawer(Resource.Id.MenuButton_ForceCalc);                            // all beams: Beam 2 alone is analysed
+            Assert.True(AppDriver.WaitFor("-- dialog: Analysis Failure!"), AppDriver.Shown);
+            Assert.True(Database.Project.Beams[1].HasPerformedAnalysis);
+        }
+
+        [Fact]
+        public void LoadingWithNoMomentDrawsFlatDiagrams()
+        {
+            // Only 10 kN over the left support (0 m): reaction 10 kN, no moment, shear or deflection along the span.
+            EditingTests.Start("tap Auto-Generate Loadcases");
+            EditingTests.Popup(Utility.HotRegions.Span, "|1", "tap Loading", "tap Add Point Load", "tap YES");
+            EditingTests.Popup(Utility.HotRegions.Load, "|1", "tap Edit Load");
+            EditingTests.Type(Resource.Id.Edit_Loading_PositionField, "0");
+            EditingTests.Apply("Beam Loading Updated!");
+            TapActionButton(Resource.Id.LayoutActionButton_Analysis);
+            WaitForDiagrams();
+            Assert.Contains("V₁ = 10.00 kN", Drawn(View));
         }
 
         [Fact]
@@ -140,6 +158,7 @@ namespace BeamAnalysis.Tests
             View Calculator = Host.Dialogs.Last(d => d.IsShowing && d.Title == "Internal Forces Calculator").Window.DecorView;
             string Shown(int Id) => Calculator.FindViewById<EditText>(Id).Text;
 
+            Host.Tap(Calculator.FindViewById<EditText>(Resource.Id.inputValue), 1, 1);             // the field takes the focus
             Calculator.FindViewById<EditText>(Resource.Id.inputValue).Text = "2.5";
             Assert.Equal(new[] { "48.90 kN-m", "10.00 kN", "5.72 mm" }, new[] { Shown(Resource.Id.outputValue1), Shown(Resource.Id.outputValue2), Shown(Resource.Id.outputValue3) });
 

@@ -24,11 +24,11 @@ namespace BeamAnalysis.Tests
             Assert.Contains("Please, specify a valid name.", Host.Toasts);
             Assert.Contains("-- dialog: Register Your App!", AppDriver.Shown);
 
-            AppDriver.Do("type 1 Ada", "type 2 Lagos, Nigeria", "type 3 ada@example.com", "tap CONTINUE");
+            AppDriver.Do("type 1 Ada", "type 2 Lagos, Nigeria", "type 3 ada@example.com", "type 4 ACME-01", "tap CONTINUE");
             Assert.True(AppDriver.WaitFor("View Demo"), AppDriver.Shown);
             Assert.IsType<HomeScreen>(Host.CurrentActivity);
             Assert.Contains("Registration Successful!", Host.Toasts);
-            Assert.Equal("Ada", Database.Settings.UserName);
+            Assert.Equal(("Ada", "ACME-01"), (Database.Settings.UserName, Database.Settings.UserVendorID));
         }
 
         [Fact]

@@ -119,6 +119,8 @@ namespace BeamAnalysis.Tests
             Assert.Equal("Auto-Loadcase (Ultimate):True Auto-Loadcase (Service):True Wind:False", Names<Beam.Loadcase>(Beam.BeamLoadcases, c => c.Title + ":" + c.UseInAnalysis));
             Popup(Regions.Span, "|1", "tap Auto-Generate Loadcases");
             Assert.Equal("Wind", Names<Beam.Loadcase>(Beam.BeamLoadcases, c => c.Title));
+            Popup(Regions.Span, "|1", "tap Loadcases", "tap Edit Loadcase...", "tap DELETE", "tap YES");     // the only one
+            Assert.Contains("Tap NEW to Create", AppDriver.Shown);
         }
 
         [Theory]
@@ -138,7 +140,7 @@ namespace BeamAnalysis.Tests
         }
 
         /// <summary>A new project's beam (one 5 m span), then the popup of span 1 and the commands given.</summary>
-        private static void Start(params string[] Commands)
+        internal static void Start(params string[] Commands)
         {
             AppDriver.StartRegistered();
             AppDriver.Do("tap NO");
@@ -155,7 +157,7 @@ namespace BeamAnalysis.Tests
         }
 
         /// <summary>Taps the drawn item whose tag ends with TagEnd, waits for its popup, then does the commands.</summary>
-        private static void Popup(Regions Kind, string TagEnd, params string[] Commands)
+        internal static void Popup(Regions Kind, string TagEnd, params string[] Commands)
         {
             AppDriver.TapDrawing(Drawn(Kind).First(s => s.Tag.EndsWith(TagEnd)));
             AppDriver.Do(Commands);
@@ -172,7 +174,7 @@ namespace BeamAnalysis.Tests
         private static void Tap(int Id) => Tap<Android.Views.View>(Id);
 
         /// <summary>Taps the field, as a person does first, and types the text.</summary>
-        private static void Type(int Id, string Text)
+        internal static void Type(int Id, string Text)
         {
             Tap<EditText>(Id).Text = Text;
             Host.RunUntilIdle();
@@ -185,7 +187,7 @@ namespace BeamAnalysis.Tests
             Host.RunUntilIdle();
         }
 
-        private static void Apply(string Toast = null)
+        internal static void Apply(string Toast = null)
         {
             int Before = Host.Toasts.Count;
             Database.EditTabApplyButton.PerformClick();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using BeamAnalysisLibrary;
 using Xunit;
 using static BeamAnalysis.Tests.LibraryAnalysisTests;
@@ -76,6 +77,41 @@ namespace BeamAnalysis.Tests
             Assert.NotEqual("", Notice);
             Assert.True(UVL.ValidateUVLValueChange(true, 6, out Notice));
             Assert.Equal(54m, -UVL.VerticalComponent());                                           // (6 + 12) / 2 x 6
+        }
+
+        [Fact]
+        public void CrowdedLoadingIsCountedOnItsOwnSpan()
+        {
+            Beam Beam = NewBeam(Beam.Types.ContinuousBeam, 5, out Beam.Loadcase Case, 2);
+            for (int i = 0; i < 3; i++) AddUDL(Case, Beam.BeamSegments[1], 10, i, 0.2m);
+
+            Assert.True(Case.Loading.IsSpanLoadingCrowded(1));
+            Assert.False(Case.Loading.IsSpanLoadingCrowded(2));
+        }
+
+        [Fact]
+        public void LargestDistributedLoadIsRankedByItsLargerValue()
+        {
+            // A UDL ranks by its value, a UVL by its larger end.
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            Beam.Segment Span = Beam.BeamSegments[1];
+            AddUDL(Case, Span, 5, 0, 6);
+            AddUDL(Beam.BeamLoadcases.Add("Second", true), Span, 20, 0, 6);
+            Assert.Equal(20m, Beam.BeamLoadcases.MaxDistributedLoad().Value);
+
+            Beam.BeamLoadcases.Add("Third", true).Loading.Add(0m, 30m, new Beam.Load.LoadOrientation(Span, 0, 6, 0), Span);
+            Assert.Equal(30m, Beam.BeamLoadcases.MaxDistributedLoad().Value);
+        }
+
+        [Fact]
+        public async Task ClearingStopsARunningAnalysis()
+        {
+            // Cleared as the app's cancel does, once the analysis has begun.
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            AddUDL(Case, Beam.BeamSegments[1], 10, 0, 6);
+
+            Assert.False(await Beam.PerformAnalysisAsync("", (Status, Stage, Total, Sub, Message, Error) => { if (Stage == AnalysisSolver.Stages.InitializingAnalysis) Beam.ClearAnalysis(); }));
+            Assert.False(Beam.HasPerformedAnalysis || Case.Analysis.IsAnalyzed);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Android.App;
 using Android.Views;
 using BeamAnalysisGlobal;
@@ -84,6 +85,25 @@ namespace BeamAnalysis.Tests
             Assert.Equal("1", Values[(int)Database.EventLogger.LogValues.Sessions]);
             Assert.Equal("1", Values[(int)Database.EventLogger.LogValues.FAQCount]);
             Assert.True(double.Parse(Values[(int)Database.EventLogger.LogValues.TotalSessionDurationSeconds]) >= 60);
+        }
+
+        [Fact]
+        public void NewSessionCarriesOnFromTheNewestLog()
+        {
+            AppDriver.StartRegistered();
+            // The sessions write the two logs in turn; the older one, holding an earlier day too, is the longer.
+            string Older = Path.Combine(AppDriver.Device, "home", "Documents", "SBLDB1.log"), Today = DateTime.Now.Day + "_" + DateTime.Now.Month + "_" + DateTime.Now.Year;
+            string[] Values = Enumerable.Repeat("0", 31).ToArray();
+            Values[(int)Database.EventLogger.LogValues.AnalysisCount] = "6";
+            File.WriteAllText(Older, "1_1_2000>" + string.Join("@", Values) + "<" + Today + ">" + string.Join("@", Values));
+            File.SetLastWriteTime(Older, DateTime.Now.AddMinutes(-1));
+            Values[(int)Database.EventLogger.LogValues.AnalysisCount] = "7";
+            File.WriteAllText(Older.Replace("1.log", "2.log"), Today + ">" + string.Join("@", Values));
+
+            AppDriver.Start(AppDriver.Device);
+            AppDriver.WaitUntil(() => Host.CurrentActivity is HomeScreen);
+            Database.EventLogs.ReadLog(out string Current, out _, out _);
+            Assert.Equal("7", Current.Split('@')[(int)Database.EventLogger.LogValues.AnalysisCount]);
         }
 
         [Fact]
