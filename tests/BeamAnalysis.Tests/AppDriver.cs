@@ -13,7 +13,7 @@ namespace BeamAnalysis.Tests
 {
     /// <summary>
     /// Starts the app as examples/Start does, on its own device folder (home and EXTERNAL_STORAGE), and acts on it as
-    /// a person does, through the start's own commands ("tap TEXT", "type N TEXT", "back").
+    /// a person does, through the start's own commands ("tap TEXT", "type N TEXT", "file PATH", "back").
     /// </summary>
     internal static class AppDriver
     {
@@ -68,20 +68,15 @@ namespace BeamAnalysis.Tests
         /// <summary>Waits for the toast, among those made after the first After toasts.</summary>
         public static void WaitForToast(string Toast, int After = 0) => WaitUntil(() => Host.Toasts.Skip(After).Contains(Toast));
 
-        /// <summary>Chooses an item of the home screen's options menu (the toolbar's MenuButton_Extra).</summary>
-        public static void ChooseOption(int ItemId)
+        /// <summary>Chooses an item of the popup menu of a home screen's toolbar item (More unless named), tapping their titles.</summary>
+        public static void ChooseOption(int ItemId, string ToolbarItem = "More")
         {
-            Host.OptionsMenu.PerformIdentifierAction(Resource.Id.MenuButton_Extra, MenuPerformFlags.None);
-            Host.PopupMenus.Last().Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
-            Host.RunUntilIdle();
+            Do("tap " + ToolbarItem);
+            Do("tap " + Host.PopupMenus.Last().Menu.FindItem(ItemId).TitleFormatted);
         }
 
-        /// <summary>Chooses an item of the navigation drawer.</summary>
-        public static void ChooseInDrawer(int ItemId)
-        {
-            Host.CurrentActivity.FindViewById<NavigationView>(Resource.Id.NavigationViewMenu).Menu.PerformIdentifierAction(ItemId, MenuPerformFlags.None);
-            Host.RunUntilIdle();
-        }
+        /// <summary>Chooses an item of the navigation drawer, tapping its title.</summary>
+        public static void ChooseInDrawer(int ItemId) => Do("tap " + Host.CurrentActivity.FindViewById<NavigationView>(Resource.Id.NavigationViewMenu).Menu.FindItem(ItemId).TitleFormatted);
 
         /// <summary>The regions the current beam's drawing shows (its hot spots: spans, supports, loads, diagrams).</summary>
         public static List<Utility.HotRectF> HotSpots =>

@@ -26,18 +26,13 @@ namespace BeamAnalysis.Tests
         /// <summary>Chooses an item of the navigation drawer; the file chooser, if asked, answers with File.</summary>
         private static void Choose(int Item, string File = null)
         {
-            Host.FileChooserAnswer = File;
+            AppDriver.Do(("file " + File).Trim());
             AppDriver.ChooseInDrawer(Item);
         }
 
         private static void Click(int Id) => Host.CurrentActivity.FindViewById<View>(Id).PerformClick();
 
-        private static void ExportCopyMenu(int Item)
-        {
-            Host.OptionsMenu.PerformIdentifierAction(Resource.Id.MenuButton_ExportCopy, MenuPerformFlags.None);
-            Host.PopupMenus.Last().Menu.PerformIdentifierAction(Item, MenuPerformFlags.None);
-            Host.RunUntilIdle();
-        }
+        private static void ExportCopyMenu(int Item) => AppDriver.ChooseOption(Item, "Copy / Paste");
 
         [Fact]
         public void NewProjectAsksToSaveChangesThenHasOneDefaultBeam()

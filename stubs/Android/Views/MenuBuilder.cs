@@ -17,6 +17,10 @@ namespace Android.Views
 
         public IMenuItem FindItem(int id) => Items.Find(item => item.ItemId == id);
 
+        public int Size() => Items.Count;
+
+        public IMenuItem GetItem(int index) => Items[index];
+
         public bool PerformIdentifierAction(int id, MenuPerformFlags flags)
         {
             IMenuItem item = FindItem(id);

@@ -1,7 +1,7 @@
 // Stands in for Android.Views.View: a node of the view tree, with the events a person's actions raise.
 // There is no layout pass: a view's size is its layout size if exact, else its parent's, the window being the
-// screen (Host.ScreenWidth x Host.ScreenHeight); positions are not computed. Drawing happens on the looper after
-// Invalidate (or when first shown): OnDraw gets a canvas over a bitmap of the view's size.
+// screen (Host.ScreenWidth x Host.ScreenHeight); positions are not computed, but for a ViewPager's pages (Left).
+// Drawing happens on the looper after Invalidate (or when first shown): OnDraw gets a canvas over a bitmap of the view's size.
 using System;
 using Android.App;
 using Android.Content;
@@ -44,6 +44,9 @@ namespace Android.Views
         public Animation Animation { get; set; }
 
         public int Top { get; set; }
+
+        /// <summary>The left edge in the parent: 0, but for a page of a ViewPager (see ViewGroup.ChildLeft).</summary>
+        public int Left => Parent is ViewGroup parent ? parent.ChildLeft(this) : 0;
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
 

@@ -53,6 +53,9 @@ namespace Android.Views
 
         internal IReadOnlyList<View> Children => children.ToArray();
 
+        /// <summary>Where a child's left edge lies: at the group's, as there is no layout pass.</summary>
+        internal virtual int ChildLeft(View child) => 0;
+
         internal override View Find(Predicate<View> match)
         {
             if (match(this)) return this;

@@ -79,6 +79,9 @@ namespace Android.Support.V4.View
             }
         }
 
+        /// <summary>Pages lie side by side, a page's width apart, the current one in view.</summary>
+        internal override int ChildLeft(Android.Views.View child) => pages.Where(p => (p.Item as App.Fragment)?.View == child).Select(p => (p.Position - currentItem) * Width).FirstOrDefault();
+
         private void OnDataSetChanged()
         {
             int item = currentItem;
