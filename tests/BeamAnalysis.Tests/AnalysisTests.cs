@@ -101,6 +101,7 @@ namespace BeamAnalysis.Tests
             TapActionButton(Resource.Id.LayoutActionButton_Analysis);
             Assert.True(AppDriver.WaitFor("-- dialog: Get Full Version!"), AppDriver.Shown);
             Assert.False(Database.Project.CurrentBeam.HasPerformedAnalysis);
+            Host.PressBack();
 
             AppDriver.ChooseInDrawer(Resource.Id.MenuButton_ForceCalc);                            // all beams: Beam 2 alone is analysed
             Assert.True(AppDriver.WaitFor("-- dialog: Analysis Failure!"), AppDriver.Shown);
