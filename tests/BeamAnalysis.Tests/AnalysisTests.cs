@@ -159,12 +159,11 @@ namespace BeamAnalysis.Tests
             View Calculator = Host.Dialogs.Last(d => d.IsShowing && d.Title == "Internal Forces Calculator").Window.DecorView;
             string Shown(int Id) => Calculator.FindViewById<EditText>(Id).Text;
 
-            Host.Tap(Calculator.FindViewById<EditText>(Resource.Id.inputValue), 1, 1);             // the field takes the focus
-            Calculator.FindViewById<EditText>(Resource.Id.inputValue).Text = "2.5";
+            AppDriver.Do("type 1 2.5");
             Assert.Equal(new[] { "48.90 kN-m", "10.00 kN", "5.72 mm" }, new[] { Shown(Resource.Id.outputValue1), Shown(Resource.Id.outputValue2), Shown(Resource.Id.outputValue3) });
 
             // Beyond the beam's end, the calculator takes the end (5 m).
-            Calculator.FindViewById<EditText>(Resource.Id.inputValue).Text = "7";
+            AppDriver.Do("type 1 7");
             Assert.Equal(new[] { "0.00 kN-m", "-29.12 kN" }, new[] { Shown(Resource.Id.outputValue1), Shown(Resource.Id.outputValue2) });
         }
 
@@ -177,7 +176,7 @@ namespace BeamAnalysis.Tests
             Assert.NotEqual(Colour, Database.Project.CurrentBeam.BeamLoadcases.ActiveLoadcase.PlotColor);
 
             TapDrawing(Utility.HotRegions.BMD, Resource.Id.Dialog_DispMenu_03_10); // Magnify Deflection
-            Host.PopupWindows.Last(w => w.IsShowing).ContentView.FindViewById<SeekBar>(Resource.Id.Dialog_DispScale_ScaleBar).Progress = 100;
+            AppDriver.Do("slide 1 100");
             Assert.Equal(1f, Database.Settings.DRAWING_DEFLECTION_SCALE);
             Host.PressBack();
 

@@ -13,7 +13,7 @@ namespace BeamAnalysis.Tests
 {
     /// <summary>
     /// Starts the app as examples/Start does, on its own device folder (home and EXTERNAL_STORAGE), and acts on it as
-    /// a person does, through the start's own commands ("tap TEXT", "type N TEXT", "file PATH", "back").
+    /// a person does, through the start's own commands ("tap TEXT", "touch X Y", "type N TEXT", "slide N VALUE", "file PATH", "back").
     /// </summary>
     internal static class AppDriver
     {
@@ -88,25 +88,8 @@ namespace BeamAnalysis.Tests
             CustomBeamView View = Database.Project.CurrentBeamFragment.FragmentView;
             View.ToScreenCoordinates(Spot.Bounds.CenterX(), Spot.Bounds.CenterY(), out float X, out float Y);
             int Before = Host.Overlays.Count;
-            Host.Tap(View, X, Y);
+            Do("touch " + (int)X + " " + (int)Y);
             WaitUntil(() => Host.Overlays.Count > Before);
-        }
-
-        /// <summary>Taps the list row whose first line is Text, in the top dialog, as a finger on the row does.</summary>
-        public static void TapRow(string Text)
-        {
-            View Row = Views(Host.Dialogs.Last(d => d.IsShowing).Window.DecorView).OfType<TextView>()
-                .First(v => v.Text != null && v.Text.Split('\n')[0].Trim() == Text);
-            while (Row != null && !Row.PerformClick()) Row = Row.Parent as View;
-            Host.RunUntilIdle();
-        }
-
-        private static IEnumerable<View> Views(View Root)
-        {
-            yield return Root;
-            if (Root is ViewGroup Group)
-                for (int i = 0; i < Group.ChildCount; i++)
-                    foreach (View Child in Views(Group.GetChildAt(i))) yield return Child;
         }
 
         public static void Do(params string[] Commands)

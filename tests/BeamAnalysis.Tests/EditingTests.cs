@@ -32,7 +32,7 @@ namespace BeamAnalysis.Tests
             Assert.Equal(2, Drawn(Regions.Span).Count);
 
             Popup(Regions.Span, "|1", "tap Edit Span 1", "tap BEAM");
-            Select(Id.editbeam_select_type, 2);
+            AppDriver.Do("tap Cantilever");
             Apply();
             Assert.Equal(Beam.Types.Cantilever, Beam.Type);
             Popup(Regions.Span, "|1", "tap Edit Span 1", "tap BEAM", "tap RESET");
@@ -46,7 +46,7 @@ namespace BeamAnalysis.Tests
             Start("tap Add Span");
             Popup(Regions.Span, "|2", "tap Edit Span 2");
             Type(Id.SpanFragment_SpanLength, "4");
-            Select(Id.SpanFragment_RightSpanEndType, 0);
+            AppDriver.Do("tap SpanFragment_RightSpanEndType", "tap Fixed");
             Apply("Beam Updated!");
             Assert.Equal("5:Pinned 4:Fixed", Names<Beam.Segment>(Beam.BeamSegments, s => s.Length + ":" + s.RightEnd.Type));
 
@@ -67,11 +67,9 @@ namespace BeamAnalysis.Tests
             Assert.Equal("Roller Pin", Names<Beam.Support>(Beam.BeamSupports, s => s.Type));
 
             Popup(Regions.Span, "|1", "tap Edit Span 1", "tap SUPPORT");
-            Select(Id.SelectSupportField, 1);
-            Select(Id.SelectTypeField, 1);
+            AppDriver.Do("tap Support 2", "tap Fixed");
             Assert.Contains("Cannot change to selected support", Host.Toasts);
-            Select(Id.SelectSupportField, 0);
-            Select(Id.SelectTypeField, 1);
+            AppDriver.Do("tap Support 1", "tap Fixed");
             Apply("Beam Updated!");
             Assert.Equal("Fixed Pin", Names<Beam.Support>(Beam.BeamSupports, s => s.Type));
         }
@@ -82,7 +80,7 @@ namespace BeamAnalysis.Tests
             Start("tap Add Span");
             Popup(Regions.Span, "|1", "tap Loadcases", "tap Add Loadcase");
             Popup(Regions.Span, "|1", "tap Loadcases", "tap Edit Loadcase...", "tap LOADING");
-            Tap(Id.Edit_Loading_Button_New);
+            AppDriver.Do("tap NEW");
             Apply("Beam Loading Updated!");
             Popup(Regions.Span, "|2", "tap Loading", "tap Add UDL");
             Popup(Regions.Span, "|1", "tap Loading", "tap Add Moment Load");
@@ -112,8 +110,7 @@ namespace BeamAnalysis.Tests
             Assert.False(Database.Project.CurrentEdit.ChangesMade);
             AppDriver.Do("tap NEW");
             Type(Id.TBValue_NF, "Wind");
-            Tap(Id.Enabled_TB_CS);
-            Select(Id.SelectValue_CB_S, 2);
+            AppDriver.Do("tap Use in Analysis", "tap New Loadcase 1");
             AppDriver.Do("tap DELETE", "tap YES");
             Apply("Beam Loading Updated!");
             Assert.Equal("Auto-Loadcase (Ultimate):True Auto-Loadcase (Service):True Wind:False", Names<Beam.Loadcase>(Beam.BeamLoadcases, c => c.Title + ":" + c.UseInAnalysis));
@@ -171,19 +168,10 @@ namespace BeamAnalysis.Tests
             return View;
         }
 
-        private static void Tap(int Id) => Tap<Android.Views.View>(Id);
-
         /// <summary>Taps the field, as a person does first, and types the text.</summary>
         internal static void Type(int Id, string Text)
         {
             Tap<EditText>(Id).Text = Text;
-            Host.RunUntilIdle();
-        }
-
-        /// <summary>Taps the spinner, as a person does first, and picks the item at Position.</summary>
-        private static void Select(int Id, int Position)
-        {
-            Tap<Spinner>(Id).SetSelection(Position);
             Host.RunUntilIdle();
         }
 

@@ -30,16 +30,13 @@ namespace BeamAnalysis.Tests
             AppDriver.ChooseInDrawer(Item);
         }
 
-        private static void Click(int Id) => Host.CurrentActivity.FindViewById<View>(Id).PerformClick();
-
         private static void ExportCopyMenu(int Item) => AppDriver.ChooseOption(Item, "Copy / Paste");
 
         [Fact]
         public void NewProjectAsksToSaveChangesThenHasOneDefaultBeam()
         {
             StartWithExample();
-            Click(Resource.Id.LayoutActionButton_Add);
-            Click(Resource.Id.EditTab_AddButton);
+            AppDriver.Do("tap LayoutActionButton_Add", "tap ADD");
 
             Choose(Resource.Id.MenuButton_NewProject);
             Assert.Contains("-- dialog: Save Changes?", AppDriver.Shown);
@@ -94,9 +91,9 @@ namespace BeamAnalysis.Tests
         public void BeamsAreAddedSwitchedPastedAndRemoved()
         {
             StartWithExample();
-            Click(Resource.Id.LayoutActionButton_Add);
+            AppDriver.Do("tap LayoutActionButton_Add");
             Assert.Contains("ADD", AppDriver.Shown);
-            Click(Resource.Id.EditTab_AddButton);
+            AppDriver.Do("tap ADD");
             Assert.Equal("Beam 3", Database.Project.CurrentBeamName);
 
             AppDriver.Do("tap Beam 1");
@@ -108,8 +105,7 @@ namespace BeamAnalysis.Tests
             Assert.Equal("Beam 4", Database.Project.CurrentBeamName);
             Assert.Equal(Database.Project.Beams[0].ToString(), Database.Project.Beams[3].ToString().Replace("Beam 4", "Beam 1"));
 
-            Click(Resource.Id.LayoutActionButton_Remove);
-            AppDriver.Do("tap YES");
+            AppDriver.Do("tap LayoutActionButton_Remove", "tap YES");
             Assert.Contains("Beam Deleted!", Host.Toasts);
             Assert.Equal(new[] { "Beam 1", "Beam 2", "Beam 3" }, Database.Project.BeamNames());
         }

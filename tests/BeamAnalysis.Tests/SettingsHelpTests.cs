@@ -20,28 +20,28 @@ namespace BeamAnalysis.Tests
             AppDriver.StartRegistered();
             AppDriver.Do("tap NO");
             AppDriver.ChooseOption(Resource.Id.MenuButton_Settings);
-            AppDriver.TapRow("General");
-            AppDriver.TapRow("Units");
-            AppDriver.TapRow("Imperial");
-            AppDriver.TapRow("Precision");
-            AppDriver.TapRow("0.000");
+            AppDriver.Do("tap General");
+            AppDriver.Do("tap Units");
+            AppDriver.Do("tap Imperial");
+            AppDriver.Do("tap Precision");
+            AppDriver.Do("tap 0.000");
             AppDriver.Do("tap GO BACK");
-            AppDriver.TapRow("Colors");
-            AppDriver.TapRow("Color Scheme");
-            AppDriver.TapRow("<Create New>");
+            AppDriver.Do("tap Colors");
+            AppDriver.Do("tap Color Scheme");
+            AppDriver.Do("tap <Create New>");
             AppDriver.Do("type 1 Mine", "tap OK");
-            AppDriver.TapRow("Background Color");
-            AppDriver.TapRow("Navy");
+            AppDriver.Do("tap Background Color");
+            AppDriver.Do("tap Navy");
             AppDriver.Do("tap APPLY");
 
             AppDriver.Start(AppDriver.Device);
             Assert.True(AppDriver.WaitFor("View Demo"));
             AppDriver.Do("tap NO");
             AppDriver.ChooseOption(Resource.Id.MenuButton_Settings);
-            AppDriver.TapRow("Default Beam");
+            AppDriver.Do("tap Default Beam");
             Assert.Contains("11.811 in", AppDriver.Shown);
             AppDriver.Do("tap GO BACK");
-            AppDriver.TapRow("Colors");
+            AppDriver.Do("tap Colors");
             Assert.Contains("Mine", AppDriver.Shown);
             Assert.Contains("#FF000080", AppDriver.Shown);
         }
@@ -52,8 +52,8 @@ namespace BeamAnalysis.Tests
             AppDriver.StartRegistered();
             AppDriver.Do("tap NO");
             AppDriver.ChooseOption(Resource.Id.MenuButton_Settings);
-            AppDriver.TapRow("Default Beam");
-            AppDriver.TapRow("Beam Breadth");
+            AppDriver.Do("tap Default Beam");
+            AppDriver.Do("tap Beam Breadth");
             AppDriver.Do("type 1 abc", "tap OK");
             Assert.Contains("Valid Beam Breadth value expected", Host.Toasts);
             Assert.Contains("300.00 mm", AppDriver.Shown);
@@ -69,13 +69,13 @@ namespace BeamAnalysis.Tests
             string Title() => Tip.FindViewById<TextView>(Resource.Id.Dialog_Tips_Title).Text;
             string First = Title();
 
-            Tip.FindViewById(Resource.Id.Dialog_Tips_NextButton).PerformClick();
+            AppDriver.Do("tap Dialog_Tips_NextButton");
             Assert.NotEqual(First, Title());
-            Tip.FindViewById(Resource.Id.Dialog_Tips_BackButton).PerformClick();
+            AppDriver.Do("tap Dialog_Tips_BackButton");
             Assert.Equal(First, Title());
-            Tip.FindViewById(Resource.Id.Dialog_Tips_CheckBox).PerformClick();
+            AppDriver.Do("tap Do not show tips");
             Assert.False(Database.Settings.ShowTips);
-            Tip.FindViewById(Resource.Id.Dialog_Tips_CloseButton).PerformClick();
+            AppDriver.Do("tap Dialog_Tips_CloseButton");
             Assert.DoesNotContain("Do not show tips", AppDriver.Shown);
 
             AppDriver.ChooseOption(Resource.Id.MenuButton_EndTip);
@@ -90,7 +90,7 @@ namespace BeamAnalysis.Tests
             AppDriver.Do("tap NO");
             AppDriver.ChooseOption(Resource.Id.MenuButton_FAQ);
             Assert.Contains("-- dialog: Frequently Asked Questions", AppDriver.Shown);
-            AppDriver.TapRow("1.      Getting Started");
+            AppDriver.Do("tap 1.      Getting Started");
             Assert.Contains("1. How do I get started?", AppDriver.Shown);
             AppDriver.Do("tap GO BACK", "tap CLOSE");
             AppDriver.ChooseOption(Resource.Id.MenuButton_FAQ2);

@@ -2,6 +2,7 @@
 // act (by action: e-mail, viewer, file chooser), with extras.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Android.Content
 {
@@ -94,6 +95,10 @@ namespace Android.Content
 
         /// <summary>An object extra, such as a chooser's target intent (ExtraIntent).</summary>
         public Java.Lang.Object GetParcelableExtra(string name) => Extras.TryGetValue(name, out object value) ? value as Java.Lang.Object : null;
+
+        /// <summary>The intent as Android writes it (action, data, type), with its extras.</summary>
+        public override string ToString() => "Intent { act=" + Action + (Data == null ? "" : " dat=" + Data) + (Type == null ? "" : " typ=" + Type)
+            + string.Concat(Extras.Select(e => " " + e.Key + "=" + (e.Value is string[] items ? string.Join(",", items) : e.Value))) + " }";
 
         private Intent Put(string name, object value)
         {

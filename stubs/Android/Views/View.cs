@@ -113,7 +113,8 @@ namespace Android.Views
         /// <summary>Only text fields take the focus in touch mode.</summary>
         internal virtual bool FocusableInTouchMode => false;
 
-        internal virtual bool Clickable => Click != null || DefaultClick != null;
+        /// <summary>True when a click does something: a Click handler or the view's own click action.</summary>
+        public virtual bool Clickable => Click != null || DefaultClick != null;
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 

@@ -24,7 +24,7 @@ namespace Android.Widget
             }
         }
 
-        internal override bool Clickable => true;
+        public override bool Clickable => true;
 
         public override bool PerformClick()
         {
