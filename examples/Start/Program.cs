@@ -93,8 +93,10 @@ namespace Start
                     foreach (View child in Visible(group.GetChildAt(i))) yield return child;
         }
 
-        /// <summary>The app's own views in the window: its drawings.</summary>
-        private static IEnumerable<View> Drawings(View window) => Visible(window).Where(v => v.GetType().Assembly != typeof(View).Assembly);
+        /// <summary>An app's own view: a drawing.</summary>
+        private static bool IsDrawing(View view) => view.GetType().Assembly != typeof(View).Assembly;
+
+        private static IEnumerable<View> Drawings(View window) => Visible(window).Where(IsDrawing);
 
         /// <summary>The names of the app's view ids (its Resource.Id).</summary>
         private static readonly ILookup<int, string> IdNames = typeof(BeamAnalysisGlobal.Resource.Id).GetFields().Where(f => f.IsLiteral).ToLookup(f => (int)f.GetValue(null), f => f.Name);
@@ -125,7 +127,7 @@ namespace Start
                     else if (view is Spinner list) lines.Add("   list " + Name(list) + ": " + string.Join(" | ", Choices(list).Select((c, i) => (i == list.SelectedItemPosition ? "*" : "") + c)));
                     else if (view is SeekBar slider) lines.Add("   slider: " + slider.Progress);
                     else if (view.Clickable && Name(view) != null && !Visible(view).OfType<TextView>().Any(t => !string.IsNullOrWhiteSpace(t.Text))) lines.Add("   button: " + Name(view) + state);
-                    else if (view.GetType().Assembly != typeof(View).Assembly) lines.Add("   <" + view.GetType().Name + " " + view.Width + "x" + view.Height + ">");
+                    else if (IsDrawing(view)) lines.Add("   <" + view.GetType().Name + " " + view.Width + "x" + view.Height + ">");
                 }
             foreach ((string name, IMenu menu) in Menus().Reverse().Where(m => Items(m.Menu).Any()))
                 lines.Add("   " + name + ": " + string.Join(" | ", Items(menu).Select(i => i.TitleFormatted)));

@@ -160,18 +160,13 @@ namespace BeamAnalysis.Tests
             AppDriver.Do(Commands);
         }
 
-        private static T Tap<T>(int Id) where T : Android.Views.View
-        {
-            T View = Host.CurrentActivity.FindViewById<T>(Id);
-            Host.Tap(View, 1, 1);
-            Host.RunUntilIdle();
-            return View;
-        }
-
         /// <summary>Taps the field, as a person does first, and types the text.</summary>
         internal static void Type(int Id, string Text)
         {
-            Tap<EditText>(Id).Text = Text;
+            EditText Field = Host.CurrentActivity.FindViewById<EditText>(Id);
+            Host.Tap(Field, 1, 1);
+            Host.RunUntilIdle();
+            Field.Text = Text;
             Host.RunUntilIdle();
         }
 
