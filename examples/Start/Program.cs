@@ -13,7 +13,8 @@
 // "touch X Y" taps the drawing at that screen point in the top window; "screen FILE" writes what the screen's views
 // draw to a PNG; "type N TEXT" taps the Nth text field of the top window and types TEXT into it ("type N" empties it);
 // "slide N VALUE" drags the Nth slider of the top window to VALUE (0 to 100); "file PATH" is the file picked the next
-// time the app asks for one ("file" alone cancels); "back" presses Back, "quit" ends.
+// time the app asks for one ("file" alone cancels); "back" presses Back, "quit" ends. A disabled view shows
+// "(disabled)" after its line, and a tap, typing, a slide or a choice that lands on it does nothing.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -121,6 +122,7 @@ namespace Start
                 foreach (View view in Visible(window))
                 {
                     string state = view is CompoundButton check ? (check.Checked ? " (on)" : " (off)") : "";
+                    int count = lines.Count;
                     if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text)) lines.Add("   " + (view is EditText ? "[" + text.Text + "]" : text.Text.Trim().Replace("\n", "\n   ")) + state);
                     else if (view is EditText field && !string.IsNullOrEmpty(field.Hint)) lines.Add("   [hint: " + field.Hint + "]");
                     else if (view is FloatingActionButton button && !string.IsNullOrEmpty(button.LabelText)) lines.Add("   action button: " + button.LabelText);
@@ -128,6 +130,7 @@ namespace Start
                     else if (view is SeekBar slider) lines.Add("   slider: " + slider.Progress);
                     else if (view.Clickable && Name(view) != null && !Visible(view).OfType<TextView>().Any(t => !string.IsNullOrWhiteSpace(t.Text))) lines.Add("   button: " + Name(view) + state);
                     else if (IsDrawing(view)) lines.Add("   <" + view.GetType().Name + " " + view.Width + "x" + view.Height + ">");
+                    if (!view.Enabled && lines.Count > count) lines[count] += " (disabled)";
                 }
             foreach ((string name, IMenu menu) in Menus().Reverse().Where(m => Items(m.Menu).Any()))
                 lines.Add("   " + name + ": " + string.Join(" | ", Items(menu).Select(i => i.TitleFormatted)));
@@ -144,16 +147,16 @@ namespace Start
                     Func<string, string> plain = text => Regex.Replace(text ?? "", @"\s+", " ").Trim();
                     Func<string, bool> named = text => (text ?? "").Split('\n').Any(line => string.Equals(plain(line), plain(command.Substring(4)), StringComparison.OrdinalIgnoreCase));
                     View tapped = Visible(top).FirstOrDefault(v => named((v as TextView)?.Text ?? (v as FloatingActionButton)?.LabelText) || (v.Clickable || v is Spinner) && named(Name(v)));
-                    opened = tapped as Spinner ?? opened;
+                    opened = tapped is Spinner list && list.Enabled ? list : opened;
                     Spinner picked = tapped == null ? Visible(top).OfType<Spinner>().OrderBy(s => s != opened).FirstOrDefault(s => Choices(s).Any(named)) : null;
-                    if (picked != null)
+                    if (picked != null && picked.Enabled)
                     {
                         Host.Tap(picked, 1, 1);                                    // opens the list, then a choice is picked
                         Host.RunUntilIdle();
                         picked.SetSelection(Array.FindIndex(Choices(picked), c => named(c)));
                     }
                     (IMenu Menu, IMenuItem Item) choice = Menus().Take(Host.Dialogs.Any(d => d.IsShowing) ? 1 : 3).SelectMany(m => Items(m.Menu).Select(i => (m.Menu, i))).FirstOrDefault(c => named(c.i.TitleFormatted.ToString()));
-                    while (tapped != null && !(tapped is Spinner) && !tapped.PerformClick()) tapped = tapped.Parent as View;
+                    while (tapped != null && !(tapped is Spinner) && !(tapped.Enabled ? tapped.PerformClick() : tapped.Clickable)) tapped = tapped.Parent as View;
                     if (tapped == null && picked == null) choice.Menu?.PerformIdentifierAction(choice.Item.ItemId, MenuPerformFlags.None);
                     return true;
                 case "touch" when words.Length == 3 && int.TryParse(words[1], out int x) && int.TryParse(words[2], out int y):
@@ -175,13 +178,13 @@ namespace Start
                     return true;
                 case "type" when words.Length > 1 && int.TryParse(words[1], out int field):
                     EditText edit = Visible(top).OfType<EditText>().ElementAtOrDefault(field - 1);
-                    if (edit == null) return true;
+                    if (edit == null || !edit.Enabled) return true;
                     Host.Tap(edit, 1, 1);
                     edit.Text = words.ElementAtOrDefault(2) ?? "";
                     return true;
                 case "slide" when words.Length == 3 && int.TryParse(words[1], out int index) && int.TryParse(words[2], out int value):
                     SeekBar slid = Visible(top).OfType<SeekBar>().ElementAtOrDefault(index - 1);
-                    if (slid != null) slid.Progress = Math.Clamp(value, 0, 100);
+                    if (slid != null && slid.Enabled) slid.Progress = Math.Clamp(value, 0, 100);
                     return true;
                 case "back":
                     Host.PressBack();
