@@ -419,11 +419,13 @@ namespace BeamAnalysisLibrary
 
         public void Clear()
         {
-            // Cancel comes first, so an analysis running on another thread stops at its next check
-            // instead of writing into data that has just been cleared.
+            // The cancel flag is set again after ResetState, so an analysis running on another
+            // thread stops at its next check instead of writing into data that has just been
+            // cleared.
             this.Cancel();
             this.ClearAnalysis();
             this.ResetState();
+            this._CancelOperation = true;
         }
 
         /// <OVERVIEW>
@@ -513,6 +515,7 @@ namespace BeamAnalysisLibrary
                     if (LC.IsReady)
                     {
                         _CurrentLoadcaseIndex = LC.Index;
+                        decimal LoadcaseOffset = _TotalProgress;
 
                         // A false result stops the whole beam. Start then clears every loadcase,
                         // including those already analysed.
@@ -524,13 +527,14 @@ namespace BeamAnalysisLibrary
 
                         if (this.CancelCheck())
                         {
+                            _Status = StatusTypes.Aborted;
                             return false;
                         }
 
                         // After each loadcase, sub-progress restarts and the total moves forward
                         // by one quota.
                         _SubProgress = 0;
-                        _TotalProgress = _TotalProgress + _ProgressQuota;
+                        _TotalProgress = LoadcaseOffset + _ProgressQuota;
                     }
                 }
 
@@ -540,6 +544,7 @@ namespace BeamAnalysisLibrary
             {
                 _StateMessage = "Unexpected Error...Analysis Aborted!";
                 _Errors = ErrorTypes.Unknown;
+                _Status = StatusTypes.ErrorOccurred;
                 return false;
             }
 
@@ -560,6 +565,7 @@ namespace BeamAnalysisLibrary
         private bool StartLoadcaseAnalysis(int Index)
         {
             decimal myProgress = 0;
+            decimal myOffset = _TotalProgress;
 
             //Empty the dump to stay licensed
             Utility.Dump = "";
@@ -617,7 +623,7 @@ namespace BeamAnalysisLibrary
                 // Under Start, total progress is this loadcase's offset plus its own progress.
                 // Standalone, the loadcase progress is the total and sub-progress stays 0.
                 NotifyStateChange(StatusTypes.OnGoing, Stages.InitializingAnalysis,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Preparing Loadcases...", ErrorTypes.None);
 
@@ -632,7 +638,7 @@ namespace BeamAnalysisLibrary
 
                 myProgress = myProgress + (_ProgressQuota / 10);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.FragmentizingBeam,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Fragmentizing Beam Segment(s)...", ErrorTypes.None);
 
@@ -648,7 +654,7 @@ namespace BeamAnalysisLibrary
                 //Compute the Fixed End Forces for Each Fragment
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.ComputingFEMsForFragments,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Computing Fixed End Forces (FEF) for beam fragments...", ErrorTypes.None);
 
@@ -663,7 +669,7 @@ namespace BeamAnalysisLibrary
                 //Create the System Stiffness Matrix (SSM) of the beam
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.CreatingSystemStiffnessMatrix,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Creating System Stiffness Matrix...", ErrorTypes.None);
 
@@ -678,7 +684,7 @@ namespace BeamAnalysisLibrary
                 //Compute the Load Vectors of the beam
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.CreatingLoadVectors,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Creating Load Vectors...", ErrorTypes.None);
 
@@ -693,7 +699,7 @@ namespace BeamAnalysisLibrary
                 //Determine FreeNodes and FixedNodes
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.GeneratingFreeandRestrainedDOFIndices,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Generating indices for free and restrained Degrees of Freedom (DOFs)...", ErrorTypes.None);
 
@@ -708,7 +714,7 @@ namespace BeamAnalysisLibrary
                 //Rearrange the system stiffness and load vector matrices
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.RearrangingLoadVectorandSystemMatrices,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Rearranging Load Vectors and System Matrices...", ErrorTypes.None);
 
@@ -723,7 +729,7 @@ namespace BeamAnalysisLibrary
                 //Partition the rearranged matrices
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.PartitioningRearrangedMatrices,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Partitioning Rearranged Load Vectors and System Matrices...", ErrorTypes.None);
 
@@ -739,7 +745,7 @@ namespace BeamAnalysisLibrary
                 //System Displacement Matrix (SDM) gives deflection values of relevant DOFs only
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.SolvingSystemofEquations,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Solving System of Equations...", ErrorTypes.None);
 
@@ -754,7 +760,7 @@ namespace BeamAnalysisLibrary
                 //Create System Displacement Matrix (SDM) by combining deflections corresponding to free nodes + zero deflections corr to fixed nodes
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.CreatingSystemDisplacementMatrix,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Creating System Displacement Matrix...", ErrorTypes.None);
 
@@ -769,7 +775,7 @@ namespace BeamAnalysisLibrary
                 //Compute Internal Forces at Nodes and End Moments (@ fragments) resulting from the Nodal Displacement
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.ComputingNodalInternalForces,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Computing Nodal Displacement and Internal Forces...", ErrorTypes.None);
 
@@ -791,7 +797,7 @@ namespace BeamAnalysisLibrary
                 //Compute the reaction forces @ end fixed end supports in the system matrices by the end moments of Fragments
                 myProgress = myProgress + (_ProgressQuota * 0.08M);
                 NotifyStateChange(StatusTypes.OnGoing, Stages.ComputingSupportReactions,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Computing Support Reactions", ErrorTypes.None);
 
@@ -806,7 +812,7 @@ namespace BeamAnalysisLibrary
                 TargLoadcase.Analysis.IsAnalyzed = true;
 
                 NotifyStateChange(StatusTypes.Completed, Stages.FinalizingAnalysis,
-                    _InternalCall ? _TotalProgress + myProgress : myProgress,
+                    _InternalCall ? myOffset + myProgress : myProgress,
                     _InternalCall ? myProgress : 0,
                     "Finalizing...", ErrorTypes.None);
 
@@ -816,6 +822,7 @@ namespace BeamAnalysisLibrary
             {
                 _StateMessage = "Unexpected Error...Analysis Aborted!";
                 _Errors = ErrorTypes.Unknown;
+                _Status = StatusTypes.ErrorOccurred;
 
                 // Under Start, only the error fields are set here. Start's error branch reports
                 // them and clears the analysis.
