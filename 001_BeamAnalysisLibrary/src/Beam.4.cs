@@ -580,6 +580,7 @@ namespace BeamAnalysisLibrary
 				LiveLoadValues.Add((LiveLoads.PedestrainFootpathsOrTerraces), 4);
 				LiveLoadValues.Add((LiveLoads.VehicularCorridors), 4);
 				LiveLoadValues.Add((LiveLoads.VehicularHallways), 4);
+				LiveLoadValues.Add((LiveLoads.VehicularStairs), 4);
 				LiveLoadValues.Add((LiveLoads.CartWalks), 1);
 			}
 		}
