@@ -61,8 +61,8 @@ namespace BeamAnalysisLibrary
                     }
 
                 /// <summary>
-                /// The Loading argument is stored and then replaced by an empty Loads, so the
-                /// caller's loads never end up in the new loadcase.
+                /// The Loading argument is stored. An empty Loads is created only when none is
+                /// given.
                 /// </summary>
                 public Loadcase(Beam Beam, string Title, bool UseInAnalysis, Loads Loading, PlotStyles PlotStyle = PlotStyles.Solids, int PlotColor = 0) 
                     {
@@ -75,13 +75,13 @@ namespace BeamAnalysisLibrary
                     _PlotColor = PlotColor;
 
                     // Default:
-                    _Loading = new Loads(this);
+                    if (_Loading == null) _Loading = new Loads(this);
                     _Analyze = new Analysis(this);
                     }
 
                 /// <summary>
-                /// Here too Loading and Analysis are overwritten by fresh empty objects, so only
-                /// the scalar settings passed in are kept.
+                /// Loading and Analysis are kept as given. Fresh empty objects are created only
+                /// when none are given.
                 /// </summary>
                 internal Loadcase(Beam Beam, string Title, bool UseInAnalysis, Loads Loading, ref Analysis Analysis, PlotStyles PlotStyle = PlotStyles.Solids, int PlotColor = 0, int Index = 0, string Tag = "") 
                     {
@@ -98,8 +98,8 @@ namespace BeamAnalysisLibrary
                     _Tag = Tag;
 
                     // Default:
-                    _Loading = new Loads(this);
-                    _Analyze = new Analysis(this);
+                    if (_Loading == null) _Loading = new Loads(this);
+                    if (_Analyze == null) _Analyze = new Analysis(this);
                     }
 
                 /// <summary>
