@@ -481,8 +481,8 @@ namespace BeamAnalysisLibrary
                     }
 
                 /// <summary>
-                /// The first candidate is ranked by Value when it is not a UVL, but later ones are
-                /// always compared by their UVL minimum, so the two scales are mixed.
+                /// Each candidate is ranked by Value when it is not a UVL, and by its UVL minimum
+                /// when it is.
                 /// </summary>
                 public Load MinDistributedLoad() 
                     {
@@ -504,10 +504,10 @@ namespace BeamAnalysisLibrary
                                 Val = TempItem.Type == Load.Types.UVL ? Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue) : TempItem.Value;
                                 Found = true;
                                 }
-                            else if (Found == true && Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue) < Val) 
+                            else if (Found == true && (TempItem.Type == Load.Types.UVL ? Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue) : TempItem.Value) < Val) 
                                 {
                                 Item = TempItem;
-                                Val = Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue);
+                                Val = TempItem.Type == Load.Types.UVL ? Math.Min(TempItem.UVLStartValue, TempItem.UVLEndValue) : TempItem.Value;
                                 }
                             }
                         }
