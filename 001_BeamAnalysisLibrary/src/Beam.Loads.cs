@@ -33,14 +33,15 @@ namespace BeamAnalysisLibrary
                         // Absolute position on the beam: the span's start point plus the offset
                         // inside the span.
                         PointOfAction = Load.OnSpan.StartPoint + Load.Orientation.DistanceFromLeft;
-                        // A point load's lever arm is its own absolute position. Only the
-                        // magnitude of the vertical component is used, so the sign is lost here.
+                        // A point load's lever arm is its own absolute position. Its vertical
+                        // component is negated, so a downward load turns clockwise (positive) and
+                        // an upward one the other way.
                         if (Load.Type == Load.Types.PointLoad)
                             {
                             // The distance symbol stays lower case on span 1 and is upper case on
                             // later spans.
                             SymbolText += (string.IsNullOrEmpty(SymbolText) ? "" : " + ") + "(" + LoadSymbol + IndexStr + VLabel + " x " + (Load.OnSpan.Index == 1 ? DistanceSymbol : DistanceSymbol.ToUpper()) + IndexStr + ")";
-                            MomentText += (string.IsNullOrEmpty(MomentText) ? "" : " + ") + "(" + Utility.FormatNumber(Math.Abs(Load.VerticalComponent()), Precision) + " x " + Utility.FormatNumber(Load.OnSpan.StartPoint + Load.Orientation.DistanceFromLeft, Precision) + ")";
+                            MomentText += (string.IsNullOrEmpty(MomentText) ? "" : " + ") + "(" + Utility.FormatNumber(-Load.VerticalComponent(), Precision) + " x " + Utility.FormatNumber(Load.OnSpan.StartPoint + Load.Orientation.DistanceFromLeft, Precision) + ")";
                             }
                         else if (Load.Type == Load.Types.UDL || Load.Type == Load.Types.UVL) 
                             {
