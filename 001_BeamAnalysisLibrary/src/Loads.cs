@@ -1080,20 +1080,21 @@ namespace BeamAnalysisLibrary
                     if (p.Type == Load.Types.PointLoad)
                     {
                         // The lever arm is the beam coordinate: span start plus the load's
-                        // distance from the left. Magnitudes are taken, so all forces are treated
-                        // as turning the same way. Example: 10 at 2 + 3 gives 50.
-                        MomentSumAtLeft = MomentSumAtLeft + (Math.Abs(p.VerticalComponent()) * (p.OnSpan.StartPoint + p.Orientation.DistanceFromLeft));
+                        // distance from the left. The vertical component is negated, so a downward
+                        // load turns clockwise (positive) and an upward one the other way. Example:
+                        // 10 down at 2 + 3 gives 50.
+                        MomentSumAtLeft = MomentSumAtLeft + (-p.VerticalComponent() * (p.OnSpan.StartPoint + p.Orientation.DistanceFromLeft));
                     }
                     else if (p.Type == Load.Types.UDL)
                     {
                         // A UDL acts at its resultant point, offset from its start by
                         // UDLPointOfAction.
-                        MomentSumAtLeft = MomentSumAtLeft + (Math.Abs(p.VerticalComponent()) * (p.OnSpan.StartPoint + p.Orientation.DistanceFromLeft + p.UDLPointOfAction()));
+                        MomentSumAtLeft = MomentSumAtLeft + (-p.VerticalComponent() * (p.OnSpan.StartPoint + p.Orientation.DistanceFromLeft + p.UDLPointOfAction()));
 
                     }
                     else if (p.Type == Load.Types.UVL)
                     {
-                        MomentSumAtLeft = MomentSumAtLeft + (Math.Abs(p.VerticalComponent()) * (p.OnSpan.StartPoint + p.Orientation.DistanceFromLeft + p.UVLPointOfAction()));
+                        MomentSumAtLeft = MomentSumAtLeft + (-p.VerticalComponent() * (p.OnSpan.StartPoint + p.Orientation.DistanceFromLeft + p.UVLPointOfAction()));
 
                     }
                     else if (p.Type == Load.Types.Moment)
