@@ -185,8 +185,8 @@ namespace BeamAnalysisGlobal
 
                     case Resource.Id.LayoutActionButton_Analysis:
                         // The same button starts an analysis or clears it, depending on whether
-                        // this beam has been analyzed.
-                        if (Project.CurrentBeam.HasPerformedAnalysis == false)
+                        // this beam and its active loadcase have been analyzed.
+                        if (Project.CurrentBeam.HasPerformedAnalysis == false || !Project.CurrentBeam.BeamLoadcases.IsActiveLoadcaseAnalyzed())
                         {
                             StartAnalysis(true);
                         }
