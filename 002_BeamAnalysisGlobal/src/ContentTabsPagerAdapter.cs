@@ -52,9 +52,9 @@ namespace BeamAnalysisGlobal
                         // fragment of any other type would fail this cast.
                         if (((BeamFragment)frag).FragmentTag == Tag)
                         {
-                            // Only a visible fragment is reused; otherwise a new fragment is
-                            // created for the position.
-                            if (frag.IsVisible == true)
+                            // Only a fragment that is not already added is reused; otherwise a new
+                            // fragment is created for the position.
+                            if (frag.IsAdded == false)
                             {
                                 Result = frag;
                                 break;

@@ -31,6 +31,9 @@ namespace Android.Support.V4.App
         /// <summary>Added, with its view in a showing window and visible.</summary>
         public bool IsVisible => Manager != null && View != null && View.WindowToken != null && View.Visibility == ViewStates.Visible;
 
+        /// <summary>Added to a FragmentManager and not removed since.</summary>
+        public bool IsAdded => Manager != null;
+
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
 
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
