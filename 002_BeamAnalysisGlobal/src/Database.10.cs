@@ -416,8 +416,8 @@ namespace BeamAnalysisGlobal
 
                 if (this.IsColorSchemeNameValid(NewSchemeName))
                 {
+                    DuplicateSchemeName = DuplicateCurrent && this.ColorSchemes.ContainsKey(this.SelectedColorScheme) ? this.SelectedColorScheme : DEFAULTCOLORSCHEME;
                     this.ColorSchemes.Add(NewSchemeName, new List<string>());
-                    DuplicateSchemeName = DuplicateCurrent ? this.SelectedColorScheme : DEFAULTCOLORSCHEME;
                     for (int n = 0; n < SCHEMECOLORCOUNT; n++)
                         this.ColorSchemes[NewSchemeName].Add(this.ColorSchemes[DuplicateSchemeName][n]);
                     if (SelectScheme)
