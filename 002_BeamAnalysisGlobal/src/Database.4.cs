@@ -410,7 +410,7 @@ namespace BeamAnalysisGlobal
                             // Parameters[0] is the notification key. The message is shown only
                             // when that key is not yet stored, so an already-read notification is
                             // not shown twice.
-                            if (Settings.IsNotificationNew(Parameters[0], Utility.ListToString(Parameters, "|"), true))
+                            if (Settings.IsNotificationNew(Parameters[0], Utility.ListToString(Parameters, "`"), true))
                             {
                                 ShowMessage(Home, Parameters[1], Parameters[2], Parameters[3], null);
                                 NotificationFound = true;
@@ -464,8 +464,7 @@ namespace BeamAnalysisGlobal
                         if (SaveNotification)
                         {
                             var MsgToken = Parameters[3];
-                            // The stored notification uses "`" as its separator. The
-                            // read-notification path in DownloadPendingMessages uses "|".
+                            // Stored notifications use "`" as their separator.
                             Settings.IsNotificationNew(MsgToken, Utility.ListToString(new List<String>() { Parameters[3], Parameters[4], Parameters[5], Parameters[6], DateTime.Now.ToString(), true.ToString() }, "`"), true);
                         }
                     }
