@@ -212,7 +212,7 @@ namespace BeamAnalysisGlobal
             }
 
             /// <summary>
-            /// Title and ProjectFile are updated only when writing does not throw. After that point
+            /// Title and ProjectFile are updated only when writing succeeds. After that point
             /// the method returns true.
             /// </summary>
             public bool Save(Android.Net.Uri Path)
@@ -233,8 +233,15 @@ namespace BeamAnalysisGlobal
                         stream.Close();
                     }
                     
-                    Title = Utility.FileName(Database.Home, Path);
-                    ProjectFile = Path;
+                    if (Result == true)
+                    {
+                        Title = Utility.FileName(Database.Home, Path);
+                        ProjectFile = Path;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                     
                     Result = true;
                 }
