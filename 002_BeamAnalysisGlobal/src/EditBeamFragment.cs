@@ -613,7 +613,7 @@ namespace BeamAnalysisGlobal
                     // The blocking unit swallows the ItemSelected raised when the live load
                     // spinner is moved to match the typed value. Without it, that event would
                     // overwrite the typed load with the category value.
-                    RefreshFieldValue(b, new List<int> { Resource.Id.editbeam_select_liveload, Resource.Id.editbeam_info_ultimateload }, 1);
+                    RefreshFieldValue(b, new List<int> { Resource.Id.editbeam_select_liveload, Resource.Id.editbeam_info_ultimateload }, LiveLoadSelectField.SelectedItemPosition != b.LiveLoad.LiveLoadIndex() ? 1 : 0);
                     break;
 
             }
