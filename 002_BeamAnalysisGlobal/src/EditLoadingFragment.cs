@@ -951,7 +951,7 @@ namespace BeamAnalysisGlobal
         {
             EditText Field = (EditText)sender;
             // Automatically format the focussed field for editing and reset it after it looses focus as well as validate its input
-            if (e.HasFocus && Database.Project.ActiveEdits[EditBeamName].LoadTabBlockFlag != -1)
+            if (e.HasFocus && Database.Project.ActiveEdits.ContainsKey(EditBeamName) && Database.Project.ActiveEdits[EditBeamName].LoadTabBlockFlag != -1)
                 SetFocussedEditField(Field);
 
             if (!IsSessionValid()) return;
