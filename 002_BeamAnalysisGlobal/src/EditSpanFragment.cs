@@ -274,14 +274,14 @@ namespace BeamAnalysisGlobal
 
 				// A stored value of exactly 1 is shown as "-", the NullValue. Entering "-" stores
 				// 1 again, so the two form a round trip.
-				RegisterField(EFactorField, (EditBeam.YoungsModulus == 1 ? "-" : EditBeam.YoungsModulus.ToString()), Database.Settings.GetQuantityFormatter(-1), Units.Quantities.E,
+				RegisterField(EFactorField, (SelectedBeamSegment.YoungsModulus == 1 ? "-" : SelectedBeamSegment.YoungsModulus.ToString()), Database.Settings.GetQuantityFormatter(-1), Units.Quantities.E,
 							  "Valid Young's Modulus value expected", OutOfRangeErrorMessage: "Specified number is outside valid range", MinValue: MIN_NUM, MaxValue: MAX_NUM, NullValue:"-");
 				RegisterField(EFactorHint, "Young's Modulus of Elasticity (E)", "Specify the Young's Modulus of Elasticity (E) property of the currently selected span (segment). (E) and (I) values " +
 																				"are material properties that define the flexural stiffness of the member and directly influence the deflection and slope values evaluated during " +
 																				"stuctural analysis of the beam." + PARAGRAPH + "Note: You may ignore E and I values in structural analysis by leaving these properties blank. While " +
 																				"moment and shear calculations will be unaffected, deflection and slope values however will be inaccurate.");
 
-                RegisterField(IFactorField, (EditBeam.MomentOfInertia == 1 ? "-" : EditBeam.MomentOfInertia.ToString()), Database.Settings.GetQuantityFormatter(-1), Units.Quantities.I, 
+                RegisterField(IFactorField, (SelectedBeamSegment.MomentOfInertia == 1 ? "-" : SelectedBeamSegment.MomentOfInertia.ToString()), Database.Settings.GetQuantityFormatter(-1), Units.Quantities.I, 
                               "Valid Second Moment of Area value expected", OutOfRangeErrorMessage: "Specified number is outside valid range", MinValue: MIN_NUM, MaxValue: MAX_NUM, NullValue:"-");
                 RegisterField(IFactorHint, "Second Moment of Area (I)", "Specify the Second Moment of Area (I) property of the currently selected span (segment). (E) and (I) values " +
 																					"are material properties that define the flexural stiffness of the member and directly influence the deflection and slope values evaluated during " +
