@@ -35,8 +35,7 @@ namespace BeamAnalysisGlobal
             }
             else if (Type == EditTypes.EditLoading)
             {
-                // Titles are chosen only here; UpdateAdapter changes EditType but not the titles,
-                // so its tab count and titles keep the constructor's type.
+                // UpdateAdapter sets the titles again when it changes EditType.
                 TabTitles = new string[] { "LOADCASE", "LOADING" };
             }
         }
@@ -188,8 +187,8 @@ namespace BeamAnalysisGlobal
         }
 
         /// <summary>
-        /// GetItem returns a new, unattached fragment, so RefreshDisplay here does not run on the
-        /// fragment the pager is showing.
+        /// GetItem returns a new, unattached fragment. Its RefreshDisplay fills the view that the
+        /// pager shows for that position, which it finds by its tag (FragmentView).
         /// </summary>
         public void UpdateTab(int Position)
         {
@@ -225,6 +224,15 @@ namespace BeamAnalysisGlobal
         {
             this.EditName = EditName;
             this.EditType = EditType;
+
+            if (EditType == EditTypes.EditBeam)
+            {
+                TabTitles = new string[] { "BEAM", "SPAN", "SUPPORT" };
+            }
+            else if (EditType == EditTypes.EditLoading)
+            {
+                TabTitles = new string[] { "LOADCASE", "LOADING" };
+            }
 
             this.NotifyDataSetChanged();
         }
