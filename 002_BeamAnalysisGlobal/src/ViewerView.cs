@@ -199,6 +199,8 @@ namespace BeamAnalysisGlobal
         private bool IsShowingRenderingAlert = false;
         private bool LargeMatrixLoaded = false;
         private bool AwaitingLargeMatrix = false;
+        private volatile bool LargeMatrixRendering = false;
+        private readonly object RenderingLock = new object();
 
         private Beam.Loadcase SelectedLoadcase;
 
@@ -433,6 +435,14 @@ namespace BeamAnalysisGlobal
                 return;
             }
 
+            // Drawing state is shared with background renders and exports, so a frame is skipped
+            // and retried shortly while either of them is using it.
+            if (LargeMatrixRendering || !System.Threading.Monitor.TryEnter(RenderingLock))
+            {
+                PostInvalidateDelayed(RenderTimeOut);
+                return;
+            }
+
             base.OnDraw(DrawingCanvas);
             DrawingCanvas.Save();
             UpdateColors();
@@ -493,13 +503,7 @@ namespace BeamAnalysisGlobal
 
                     if (RenderingAlert == null)
                     {
-                        bool IsPotriatOrientation = IsPotriatMode(Database.Home);
-                        // In landscape the alert text box is twice as wide.
-                        float TestScaleAlertSize = IsPotriatOrientation ? DrawingBounds.Width() * 0.85f : (DrawingBounds.Width() * 0.85f) * 2.0f;
-                        string MatrixName = FullMatrixName(SelectedMatrix, MatrixDimension(CurrentMatrix));
-                        string AlertText = MatrixName + " is too large to view all cells at once...Tap to zoom in.";
-
-                        RenderingAlert = new TextF(DrawingBounds.CenterX(), DrawingBounds.CenterY() - (TestScaleAlertSize * 0.1f), TestScaleAlertSize, AlertText, (float)(IsPotriatOrientation ? 0.45 : 1.0), 1, DrawingGrades.High, "", true, TypefaceStyle.Normal, false, false, false, "", TextF.DrawStyles.Normal);
+                        RenderingAlert = CreateRenderingAlert();
 
                         RenderingAlert.Draw(DrawingCanvas, TextPen, ScaleFactor);
 
@@ -539,6 +543,7 @@ namespace BeamAnalysisGlobal
             }
 
             DrawingCanvas.Restore();
+            System.Threading.Monitor.Exit(RenderingLock);
         }
 
         public void EvaluateTapEvent(MotionEvent ev)
@@ -796,7 +801,10 @@ namespace BeamAnalysisGlobal
               foreach (Android.Graphics.Point tp in ExportMatrixIndices)
               {
                   CurrentName = FullMatrixName((MatrixTypes)(tp.X), "", true, tp.Y);
-                  TempFile = CaptureMatrixToImageFile(FolderPath, tp.X, tp.Y, false, false);
+                  lock (RenderingLock)
+                  {
+                      TempFile = CaptureMatrixToImageFile(FolderPath, tp.X, tp.Y, false, false);
+                  }
                   if (!string.IsNullOrEmpty(TempFile))
                   {
                       Temp.Add(TempFile);
@@ -1054,6 +1062,7 @@ namespace BeamAnalysisGlobal
                 OutlinePen.StrokeWidth = 0.025f / PrimaryScreenScale;
 
                 FindLoadcase();
+                BaseTextSize = 0;
                 HotCells.Clear();
                 HotRegions.Clear();
                 RenderingAlert = null;
@@ -1114,6 +1123,8 @@ namespace BeamAnalysisGlobal
                 RenderingCanvas.Dispose();
                 RenderingCanvas = null;
             });
+            LargeMatrixRendering = true;
+            LargeMatrixTask.ContinueWith(t => { LargeMatrixRendering = false; });
             LargeMatrixTask.Start();
         }
 
@@ -1527,6 +1538,8 @@ namespace BeamAnalysisGlobal
                 // tap can go straight back into the zoomed view.
                 LargeMatrixLoaded = true;
                 AwaitingLargeMatrix = false;
+                if (RenderingAlert == null)
+                    RenderingAlert = CreateRenderingAlert();
                 RenderingAlert.Draw(DrawingCanvas, RenderingPaint[(RenderingPaints)RenderingAlert.PenID], ScaleFactor);
 
                 if (!ZoomAnimationInProgress)
@@ -1592,6 +1605,17 @@ namespace BeamAnalysisGlobal
                     }
                 }
             }
+        }
+
+        private TextF CreateRenderingAlert()
+        {
+            bool IsPotriatOrientation = IsPotriatMode(Database.Home);
+            // In landscape the alert text box is twice as wide.
+            float TestScaleAlertSize = IsPotriatOrientation ? DrawingBounds.Width() * 0.85f : (DrawingBounds.Width() * 0.85f) * 2.0f;
+            string MatrixName = FullMatrixName(SelectedMatrix, MatrixDimension(CurrentMatrix));
+            string AlertText = MatrixName + " is too large to view all cells at once...Tap to zoom in.";
+
+            return new TextF(DrawingBounds.CenterX(), DrawingBounds.CenterY() - (TestScaleAlertSize * 0.1f), TestScaleAlertSize, AlertText, (float)(IsPotriatOrientation ? 0.45 : 1.0), 1, DrawingGrades.High, "", true, TypefaceStyle.Normal, false, false, false, "", TextF.DrawStyles.Normal);
         }
 
         private bool RenderingOutOfTime()

@@ -131,6 +131,9 @@ namespace Android.Views
             Host.ScheduleFrame();
         }
 
+        /// <summary>Invalidates the view after the delay, on the UI thread.</summary>
+        public void PostInvalidateDelayed(long delayMilliseconds) => Looper.Post(Invalidate, delayMilliseconds);
+
         public void RequestLayout() { }
 
         public void ScrollBy(int x, int y) { }
