@@ -321,9 +321,9 @@ namespace BeamAnalysisGlobal
 
                 if (NotificationsData.ContainsKey(Key))
                 {
-                    List<string> MessageData = Utility.ListFromString(NotificationsData[Key], "|");
+                    List<string> MessageData = Utility.ListFromString(NotificationsData[Key], "`");
                     MessageData[MessageData.Count - 1] = (true).ToString();
-                    NotificationsData[Key] = Utility.ListToString(MessageData, "|");
+                    NotificationsData[Key] = Utility.ListToString(MessageData, "`");
                     SaveNotifications(NotificationsData);
                 }
             }

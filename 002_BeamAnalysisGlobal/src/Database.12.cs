@@ -162,8 +162,8 @@ namespace BeamAnalysisGlobal
                                     true.ToString()
                                 };
                                 // This stores the success message as a new notification. Its
-                                // fields are joined with "|", in the same order as the list above.
-                                Database.Settings.IsNotificationNew(NotificationID, Utility.ListToString(Notification, "|"), true);
+                                // fields are joined with "`", in the same order as the list above.
+                                Database.Settings.IsNotificationNew(NotificationID, Utility.ListToString(Notification, "`"), true);
 
                                 // The same data is written to all three sources, indices 1 to 3,
                                 // so they stay in step.

@@ -504,7 +504,7 @@ namespace BeamAnalysisGlobal
                         Status = int.Parse(Message[0]);
                         MessageShown = bool.Parse(Message[1]);
 
-                        if (MessageShown) { Message.Remove(Message[1]); Message.Remove(Message[0]); Message.Add(DateTime.Now.ToString()); Message.Add(true.ToString()); Settings.IsNotificationNew(Message[0], Utility.ListToString(Message, "|"), true); ShowMessage(Home, Message[1], Message[2], Message[3], null); }
+                        if (MessageShown) { Message.Remove(Message[1]); Message.Remove(Message[0]); Message.Add(DateTime.Now.ToString()); Message.Add(true.ToString()); Settings.IsNotificationNew(Message[0], Utility.ListToString(Message, "`"), true); ShowMessage(Home, Message[1], Message[2], Message[3], null); }
                     }
 
                     if(Status == 1)
