@@ -757,7 +757,7 @@ namespace BeamAnalysisGlobal
 
             // Focus is tracked even before the session check, so OnLeaving can still find the
             // field with a pending edit.
-            if (e.HasFocus && Database.Project.ActiveEdits[EditBeamName].BeamTabBlockFlag != -1)
+            if (e.HasFocus && Database.Project.ActiveEdits.ContainsKey(EditBeamName) && Database.Project.ActiveEdits[EditBeamName].BeamTabBlockFlag != -1)
                 SetFocussedEditField(F); //Set the edit field with focus
 
             if (!IsSessionValid()) return;

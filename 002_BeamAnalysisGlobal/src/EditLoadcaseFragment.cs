@@ -762,7 +762,7 @@ namespace BeamAnalysisGlobal
             EditText EditField = (EditText)sender;
 
             //Track EditBox with Focus, if necessary
-            if (e.HasFocus && Database.Project.ActiveEdits[EditBeamName].LoadcaseTabBlockFlag != -1)
+            if (e.HasFocus && Database.Project.ActiveEdits.ContainsKey(EditBeamName) && Database.Project.ActiveEdits[EditBeamName].LoadcaseTabBlockFlag != -1)
             {
                 SetFocussedEditField(EditField);
             }

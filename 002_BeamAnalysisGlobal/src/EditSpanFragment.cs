@@ -722,7 +722,7 @@ namespace BeamAnalysisGlobal
 			EditText UpdatedEditText = (EditText)sender;
 
 			// The focused field is recorded only when the tab is not permanently blocked.
-			if (e.HasFocus == true && Database.Project.ActiveEdits[EditBeamName].SpanTabBlockFlag != -1)
+			if (e.HasFocus == true && Database.Project.ActiveEdits.ContainsKey(EditBeamName) && Database.Project.ActiveEdits[EditBeamName].SpanTabBlockFlag != -1)
 				SetFocussedEditField(UpdatedEditText);
 			
 			if (!IsSessionValid())
