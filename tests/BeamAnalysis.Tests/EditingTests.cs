@@ -27,8 +27,11 @@ namespace BeamAnalysis.Tests
             Type(Id.editbeam_input_spancount, "2");
             Type(Id.editbeam_input_breadth, "250");
             Type(Id.editbeam_input_Efactor, "30000000");
+            Type(Id.editbeam_input_totalliveload, "4");
+            AppDriver.Do("tap Classrooms");                                                         // a category picked after a typed total
             Apply("Beam Updated!");
             Assert.Equal(("Girder", Beam.Types.ContinuousBeam, 2, 250m, 30000000m), (Beam.Name, Beam.Type, Beam.BeamSegments.Count, Beam.Breadth, Beam.YoungsModulus));
+            Assert.Equal(Beam.LiveLoading.LiveLoads.Classrooms, Beam.LiveLoad.Selection);
             Assert.Equal(2, Drawn(Regions.Span).Count);
 
             Popup(Regions.Span, "|1", "tap Edit Span 1", "tap BEAM");

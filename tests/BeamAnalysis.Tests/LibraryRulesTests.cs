@@ -55,6 +55,34 @@ namespace BeamAnalysis.Tests
         }
 
         [Fact]
+        public void ProgressOfAFullAnalysisEndsAt100()
+        {
+            // Two loadcases share the progress, so neither may push the total past 100.
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            AddUDL(Case, Beam.BeamSegments[1], 10, 0, 6);
+            AddUDL(Beam.BeamLoadcases.Add("Second", true), Beam.BeamSegments[1], 5, 0, 6);
+            List<decimal> Totals = new List<decimal>();
+
+            Assert.True(Beam.PerformAnalysis("", (Status, Stage, Total, Sub, Message, Error) => Totals.Add(Total)));
+            Assert.All(Totals, Total => Assert.InRange(Total, 0m, 100m));
+            Assert.Equal(100m, Totals[Totals.Count - 1]);
+        }
+
+        [Fact]
+        public void UpwardLoadTurnsAgainstTheDownwardOnes()
+        {
+            // 30 kN down at 2 m and 10 kN up (at 270°) at 4 m: 30 x 2 - 10 x 4 about the left end.
+            Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
+            Beam.Segment Span = Beam.BeamSegments[1];
+            AddSpotLoad(Case, Span, Beam.Load.Types.PointLoad, 30, 2);
+            Case.Loading.Add(Beam.Load.Types.PointLoad, 10, new Beam.Load.LoadOrientation(Span, 4, 0, 270, Beam.Load.Directions.Up), Span);
+            Assert.True(Beam.PerformAnalysis(""));
+
+            Assert.Equal(20m, Case.Loading.SumMomentsAtLeft(), 8);
+            Assert.True(Case.Analysis.AreChecksOK());
+        }
+
+        [Fact]
         public void InternalJointJoinsBothSpans()
         {
             Beam Beam = NewBeam(Beam.Types.ContinuousBeam, 5, out Beam.Loadcase Case, 2);
@@ -90,14 +118,15 @@ namespace BeamAnalysis.Tests
         }
 
         [Fact]
-        public void LargestDistributedLoadIsRankedByItsLargerValue()
+        public void DistributedLoadsAreRankedByTheirValues()
         {
-            // A UDL ranks by its value, a UVL by its larger end.
+            // A UDL ranks by its value, a UVL by its larger end for the largest, its smaller for the smallest.
             Beam Beam = NewBeam(Beam.Types.SimplySupported, 6, out Beam.Loadcase Case);
             Beam.Segment Span = Beam.BeamSegments[1];
             AddUDL(Case, Span, 5, 0, 6);
             AddUDL(Beam.BeamLoadcases.Add("Second", true), Span, 20, 0, 6);
             Assert.Equal(20m, Beam.BeamLoadcases.MaxDistributedLoad().Value);
+            Assert.Equal(5m, Beam.BeamLoadcases.MinDistributedLoad().Value);
 
             Beam.BeamLoadcases.Add("Third", true).Loading.Add(0m, 30m, new Beam.Load.LoadOrientation(Span, 0, 6, 0), Span);
             Assert.Equal(30m, Beam.BeamLoadcases.MaxDistributedLoad().Value);
@@ -112,6 +141,11 @@ namespace BeamAnalysis.Tests
 
             Assert.False(await Beam.PerformAnalysisAsync("", (Status, Stage, Total, Sub, Message, Error) => { if (Stage == AnalysisSolver.Stages.InitializingAnalysis) Beam.ClearAnalysis(); }));
             Assert.False(Beam.HasPerformedAnalysis || Case.Analysis.IsAnalyzed);
+
+            // Cleared once the first of two loadcases is done: the run is not reported as done.
+            AddUDL(Beam.BeamLoadcases.Add("Second", true), Beam.BeamSegments[1], 5, 0, 6);
+            Assert.False(await Beam.PerformAnalysisAsync("", (Status, Stage, Total, Sub, Message, Error) => { if (Status == AnalysisSolver.StatusTypes.Completed) Beam.ClearAnalysis(); }));
+            Assert.False(Beam.HasPerformedAnalysis);
         }
     }
 }
