@@ -1,5 +1,5 @@
 // Made from the resource files under Resources/ (layout, menu, values, drawable), as aapt would:
-// one constant per resource, grouped by kind. The numbers Database.12.cs names literally keep their
+// one constant per resource, grouped by kind. The numbers Database.TrialAndTerms.cs names literally keep their
 // values (layout TermsOfUseDialog, style AppTheme_Dialog_AlertStyle, ids txtTermsInfo to txtAcceptTerms).
 
 namespace BeamAnalysisGlobal
