@@ -781,25 +781,25 @@ namespace BeamAnalysisGlobal
                     if(IsShowingCategories)
                     {
                         // Reset all params
-                        var rstFunctns = CompileAppSettings(out Converter, true);
+                        var ResetSettings = CompileAppSettings(out Converter, true);
                         foreach(string key in AppSettings.Keys)
                         {
                             // The defaults are copied into the existing Setting objects rather
                             // than replacing them, so the adapters and closures that already hold
                             // these objects see the reset values.
-                            AppSettings[key].Copy(rstFunctns[key]);
+                            AppSettings[key].Copy(ResetSettings[key]);
                         }
 
                         // Reset default beam params
                         DefaultProperties = new Dictionary<string, decimal>()
                         {
-                            { "Beam Breadth", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Beam Breadth")].ToDecimal(300) },
-                            { "Beam Depth", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Beam Depth")].ToDecimal(600) },
-                            { "Unit Weight", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Unit Weight")].ToDecimal(24) },
-                            { "Span Length", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Span Length")].ToDecimal(5) },
-                            { "Live Load Value", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Live Load Value")].ToDecimal(0) },
-                            { "Young's Modulus of Elasticity (E)", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Young's Modulus of Elasticity (E)")].ToDecimal(1) },
-                            { "Second Moment of Area (I)", rstFunctns[Setting.GetSettingKey(Category.DefaultBeam, "Second Moment of Area (I)")].ToDecimal(1) }
+                            { "Beam Breadth", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Beam Breadth")].ToDecimal(300) },
+                            { "Beam Depth", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Beam Depth")].ToDecimal(600) },
+                            { "Unit Weight", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Unit Weight")].ToDecimal(24) },
+                            { "Span Length", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Span Length")].ToDecimal(5) },
+                            { "Live Load Value", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Live Load Value")].ToDecimal(0) },
+                            { "Young's Modulus of Elasticity (E)", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Young's Modulus of Elasticity (E)")].ToDecimal(1) },
+                            { "Second Moment of Area (I)", ResetSettings[Setting.GetSettingKey(Category.DefaultBeam, "Second Moment of Area (I)")].ToDecimal(1) }
                         };
 
                         Utility.Notify("Default Settings Restored!");
