@@ -212,8 +212,8 @@ namespace BeamAnalysisGlobal
             }
 
             /// <summary>
-            /// Title and ProjectFile are updated only when writing succeeds. After that point
-            /// the method returns true.
+            /// Title and ProjectFile are updated only when writing succeeds, and the result says
+            /// whether it did.
             /// </summary>
             public bool Save(Android.Net.Uri Path)
             {
@@ -238,12 +238,6 @@ namespace BeamAnalysisGlobal
                         Title = Utility.FileName(Database.Home, Path);
                         ProjectFile = Path;
                     }
-                    else
-                    {
-                        return false;
-                    }
-                    
-                    Result = true;
                 }
                 catch
                 {

@@ -27,7 +27,14 @@ namespace BeamAnalysisGlobal
         {
             this.EditName = EditBeamName;
             this.EditType = Type;
+            SetTabTitles(Type);
+        }
 
+        /// <summary>
+        /// Chosen by the constructor and again by UpdateAdapter, which may change the type.
+        /// </summary>
+        private void SetTabTitles(EditTypes Type)
+        {
             // For None, TabTitles stays null and Count and the page titles throw.
             if (Type == EditTypes.EditBeam)
             {
@@ -35,7 +42,6 @@ namespace BeamAnalysisGlobal
             }
             else if (Type == EditTypes.EditLoading)
             {
-                // UpdateAdapter sets the titles again when it changes EditType.
                 TabTitles = new string[] { "LOADCASE", "LOADING" };
             }
         }
@@ -224,15 +230,7 @@ namespace BeamAnalysisGlobal
         {
             this.EditName = EditName;
             this.EditType = EditType;
-
-            if (EditType == EditTypes.EditBeam)
-            {
-                TabTitles = new string[] { "BEAM", "SPAN", "SUPPORT" };
-            }
-            else if (EditType == EditTypes.EditLoading)
-            {
-                TabTitles = new string[] { "LOADCASE", "LOADING" };
-            }
+            SetTabTitles(EditType);
 
             this.NotifyDataSetChanged();
         }
