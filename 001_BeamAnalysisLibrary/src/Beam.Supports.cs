@@ -798,8 +798,9 @@ namespace BeamAnalysisLibrary
                 return Result;
             }
             /// <summary>
-            /// With Left, the segment is matched against each support's SegmentOnLeft, and with
-            /// Right against SegmentOnRight.
+            /// A segment's left end stands at the support that has the segment on its right, so with
+            /// Left the segment is matched against each support's SegmentOnRight, and with Right
+            /// against SegmentOnLeft.
             /// </summary>
             public Support SupportAtSegmentEnd(int SegmentIndex, Segment.EndDirections SegmentEnd)
             {
@@ -807,14 +808,14 @@ namespace BeamAnalysisLibrary
 
                 foreach (Support support in _Supports)
                 {
-                    if (SegmentEnd == Segment.EndDirections.Left && support.SegmentOnLeft != null)
+                    if (SegmentEnd == Segment.EndDirections.Right && support.SegmentOnLeft != null)
                     {
                         if (SegmentIndex != support.SegmentOnLeft.Index)
                             continue;
                         Result = support;
                         break;
                     }
-                    if (SegmentEnd == Segment.EndDirections.Right && support.SegmentOnRight != null)
+                    if (SegmentEnd == Segment.EndDirections.Left && support.SegmentOnRight != null)
                     {
                         if (SegmentIndex != support.SegmentOnRight.Index)
                             continue;

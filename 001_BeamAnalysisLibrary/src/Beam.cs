@@ -1539,12 +1539,17 @@ namespace BeamAnalysisLibrary
             else if (this._Segments.Count < NoOfSpans)
             {
                 Action = NoOfSpans - this._Segments.Count;
+                // The old far end becomes an interior joint, so it turns Roller like the joints
+                // added after it.
+                if (this._Segments.Count > 0)
+                    this._Segments[this._Segments.Count].RightEnd.UpdateType(Segment.EndTypes.Roller);
                 for (int Index = 1; Index <= Action; Index++)
                 {
                     // Only the final added span takes the saved right-end type, so the beam's
                     // outer end condition moves to the new far end. All spans added before it are
                     // Roller at both ends. For example, growing 2 spans whose right end is Fixed
-                    // to 4 spans gives span 3 Roller–Roller and span 4 Roller–Fixed.
+                    // to 4 spans gives span 2 a Roller right end, span 3 Roller–Roller and span 4
+                    // Roller–Fixed.
                     if (Index == Action)
                     {
                         this._Segments.Add(SegmentLength,

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using BeamAnalysisLibrary;
 using Xunit;
@@ -92,6 +93,13 @@ namespace BeamAnalysis.Tests
             Beam.BeamSegments[1].RightEnd.Type = Beam.Segment.EndTypes.Pinned;
             Assert.Equal(Beam.Segment.EndTypes.Pinned, Beam.BeamSegments[2].LeftEnd.Type);
             Assert.Equal(Beam.Support.Types.Pin, Beam.BeamSupports[2].Type);
+            Assert.Same(Beam.BeamSupports[2], Beam.BeamSupports.SupportAtSegmentEnd(2, Beam.Segment.EndDirections.Left));
+            Assert.Same(Beam.BeamSupports[2], Beam.BeamSupports.SupportAtSegmentEnd(1, Beam.Segment.EndDirections.Right));
+
+            // A fixed-ended beam grown to three spans keeps Fixed at its far ends; its old far end turns Roller.
+            Beam Grown = NewBeam(Beam.Types.FixedEnded, 5, out Case);
+            Grown.NoOfSpans = 3;
+            Assert.Equal(new[] { Beam.Support.Types.Fixed, Beam.Support.Types.Roller, Beam.Support.Types.Roller, Beam.Support.Types.Fixed }, new[] { 1, 2, 3, 4 }.Select(i => Grown.BeamSupports[i].Type));
         }
 
         [Fact]
