@@ -50,7 +50,7 @@ namespace BeamAnalysisGlobal
                 }
                 else
                 {
-                    ((TextView)PositionView).Text = Converter.Format(Units.Quantities.m, Position);
+                    ((TextView)PositionView).Text = Converter.Format(Units.Quantities.m, Converter.Revert(Position, Units.Quantities.m));
                 }
             };
 
@@ -74,9 +74,9 @@ namespace BeamAnalysisGlobal
             // Update values from positional fluctuations
             UpdateValues = delegate
             {
-                // Positions outside 0 to BeamLength show "-" rather than readings taken beyond the
-                // beam.
-                if (Position < 0 || Position > BeamLength)
+                // Position is in display units and BeamLength in metres. Positions outside the beam
+                // show "-" rather than readings taken beyond the beam.
+                if (Position < 0 || Converter.Revert(Position, Units.Quantities.m) > BeamLength)
                 {
                     ((TextView)MomentView).Text = "-";
                     ((TextView)ShearView).Text = "-";
@@ -88,8 +88,8 @@ namespace BeamAnalysisGlobal
                     // Deflection
                     decimal Deflection = 0, Slope = 0;
                     // Deflection is scaled by 1000 for mm display below, so it is taken to be in
-                    // metres; Position is passed as entered.
-                    SelectedLoadcase.Analysis.DeflectionAndSlopeAt(Position, out Deflection, out Slope);
+                    // metres; Position is reverted to metres, as for moment and shear.
+                    SelectedLoadcase.Analysis.DeflectionAndSlopeAt(Converter.Revert(Position, Units.Quantities.m), out Deflection, out Slope);
                     
                     // Update views
                     ((TextView)MomentView).Text = Converter.Format(Units.Quantities.kNm, SelectedLoadcase.Analysis.MomentAt(Converter.Revert(Position, Units.Quantities.m)).Value);

@@ -183,7 +183,7 @@ namespace BeamAnalysisGlobal
                                         DefaultProperties[AppSettings[Key].Title] = Converter.Revert(Utility.ToDecimal(Utility.Choose(0, NewValue.Split(' '), "0")), Units.Quantities.mm);
                                         break;
                                     case "Unit Weight":
-                                        DefaultProperties[AppSettings[Key].Title] = Converter.Revert(Utility.ToDecimal(Utility.Choose(0, NewValue.Split(' '), "0")), Units.Quantities.kNpSqm);
+                                        DefaultProperties[AppSettings[Key].Title] = Converter.Revert(Utility.ToDecimal(Utility.Choose(0, NewValue.Split(' '), "0")), Units.Quantities.kNpCum);
                                         break;
                                     case "Span Length":
                                         DefaultProperties[AppSettings[Key].Title] = Converter.Revert(Utility.ToDecimal(Utility.Choose(0, NewValue.Split(' '), "0")), Units.Quantities.m);

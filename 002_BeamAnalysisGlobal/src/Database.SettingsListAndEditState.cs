@@ -224,9 +224,9 @@ namespace BeamAnalysisGlobal
             AllSettings.Add(Setting.Key, Setting);
             Setting = new Utility.Setting(Utility.Setting.Category.DefaultBeam, "Beam Depth", Utility.FormatNumber(Converter.Convert(Settings.DefaultBeamDepth, Units.Quantities.mm), Settings.Precision) + " " + Converter.Symbol(Units.Quantities.mm), "Default cross-section depth value applied to newly added beams.", Utility.Setting.TextType.DecimalNumber, 2);
             AllSettings.Add(Setting.Key, Setting);
-            // The unit weight is converted using the kNpSqm quantity, and its symbol comes from
-            // the same quantity.
-            Setting = new Utility.Setting(Utility.Setting.Category.DefaultBeam, "Unit Weight", Utility.FormatNumber(Converter.Convert(Settings.DefaultUnitWeight, Units.Quantities.kNpSqm), Settings.Precision) + " " + Converter.Symbol(Units.Quantities.kNpSqm), "Default unit weight value applied to newly added beams.", Utility.Setting.TextType.DecimalNumber, 2);
+            // The unit weight is a weight per volume: it is converted using the kNpCum quantity,
+            // and its symbol comes from the same quantity.
+            Setting = new Utility.Setting(Utility.Setting.Category.DefaultBeam, "Unit Weight", Utility.FormatNumber(Converter.Convert(Settings.DefaultUnitWeight, Units.Quantities.kNpCum), Settings.Precision) + " " + Converter.Symbol(Units.Quantities.kNpCum), "Default unit weight value applied to newly added beams.", Utility.Setting.TextType.DecimalNumber, 2);
             AllSettings.Add(Setting.Key, Setting);
             Setting = new Utility.Setting(Utility.Setting.Category.DefaultBeam, "Span Length", Utility.FormatNumber(Converter.Convert(Settings.DefaultSpanLength, Units.Quantities.m), Settings.Precision) + " " + Converter.Symbol(Units.Quantities.m), "Default length value applied to the spans of newly added beams.", Utility.Setting.TextType.DecimalNumber, 2);
             AllSettings.Add(Setting.Key, Setting);

@@ -5,7 +5,7 @@ namespace BeamAnalysisGlobal
 {
     /// <summary>
     /// Formats the app's quantities for display in the chosen system of units, and turns displayed values back
-    /// into the library's own units (m, mm, kN, kNm, kN/m, kN/m², E in kN/m², I in m⁴, radians).
+    /// into the library's own units (m, mm, kN, kNm, kN/m, kN/m², kN/m³, E in kN/m², I in m⁴, radians).
     /// Made by Database.Settings.GetQuantityFormatter().
     /// </summary>
     public class Units
@@ -20,12 +20,12 @@ namespace BeamAnalysisGlobal
         /// Quantities. The library's formatter callbacks receive these as integers (2 is a length in m, 5 a load
         /// in kN/m), so the order must stay.
         /// </summary>
-        public enum Quantities { None, mm, m, kN, kNm, kNpm, kN_m, kNpSqm, E, I, Radians, Degrees }
+        public enum Quantities { None, mm, m, kN, kNm, kNpm, kN_m, kNpSqm, E, I, Radians, Degrees, kNpCum }
 
         // Metric symbol, imperial symbol and the factor from the metric to the imperial value, by quantity.
-        static readonly string[] MetricSymbols = { "", "mm", "m", "kN", "kNm", "kN/m", "kN-m", "kN/m²", "kN/m²", "m⁴", "rad", "°" };
-        static readonly string[] ImperialSymbols = { "", "in", "ft", "kip", "kip-ft", "kip/ft", "kip-ft", "ksf", "ksi", "in⁴", "rad", "°" };
-        static readonly decimal[] ImperialFactors = { 1M, 1M / 25.4M, 3.2808399M, 0.2248089M, 0.7375621M, 0.0685218M, 0.7375621M, 0.0208854M, 0.000145038M, 2402509.6M, 1M, 1M };
+        static readonly string[] MetricSymbols = { "", "mm", "m", "kN", "kNm", "kN/m", "kN-m", "kN/m²", "kN/m²", "m⁴", "rad", "°", "kN/m³" };
+        static readonly string[] ImperialSymbols = { "", "in", "ft", "kip", "kip-ft", "kip/ft", "kip-ft", "ksf", "ksi", "in⁴", "rad", "°", "pcf" };
+        static readonly decimal[] ImperialFactors = { 1M, 1M / 25.4M, 3.2808399M, 0.2248089M, 0.7375621M, 0.0685218M, 0.7375621M, 0.0208854M, 0.000145038M, 2402509.6M, 1M, 1M, 6.3658804M };
         #endregion
 
         #region Properties

@@ -40,6 +40,7 @@ namespace BeamAnalysis.Tests
             AppDriver.ChooseOption(Resource.Id.MenuButton_Settings);
             AppDriver.Do("tap Default Beam");
             Assert.Contains("11.811 in", AppDriver.Shown);
+            Assert.Contains("152.781 pcf", AppDriver.Shown);                                         // 24 kN/m³, a weight per volume
             AppDriver.Do("tap GO BACK");
             AppDriver.Do("tap Colors");
             Assert.Contains("Mine", AppDriver.Shown);
